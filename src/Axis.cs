@@ -1,0 +1,8 @@
+/// <summary>
+/// Two directions for movement or checks.
+/// </summary>
+internal enum Axis
+{
+	Horizontal,
+	Vertical
+}

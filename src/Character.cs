@@ -1,0 +1,8 @@
+/// <summary>
+/// The two playable characters.
+/// </summary>
+public enum Character
+{
+	Ann,
+	Dan
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// How the player died.
+/// </summary>
+public enum DeathCause
+{
+	Falling,
+	Spikes,
+	Drowning,
+	Squish,
+	Tentacle,
+	Gargoyle
+}

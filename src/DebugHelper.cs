@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class DebugHelper : MonoBehaviour {
+	
+	/// <summary>
+	/// Starts true, so a scene opened directly redirects to the menu.
+	/// </summary>
+	private bool _gotoMenu = true;
+
+	public void OnLevelWasLoaded()
+	{
+		_gotoMenu = false;
+	}
+		
+	void Awake() 
+	{
+		// Only a scene loaded through another level keeps this object here.
+		if ( _gotoMenu )
+			Application.LoadLevel("menu new");
+	}
+	
+}

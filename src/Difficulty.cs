@@ -1,0 +1,10 @@
+/// <summary>
+/// Ordered from easiest to hardest.
+/// </summary>
+public enum Difficulty
+{
+	Easy,
+	Medium,
+	Hard,
+	Extreme,
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Generic game event delegate
+/// </summary>
+public delegate void EventHandler();

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something the player can act on.
+/// </summary>
+public interface IInteractable
+{
+	void Interact();
+}

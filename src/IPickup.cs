@@ -1,0 +1,7 @@
+/// <summary>
+/// Something the player can collect.
+/// </summary>
+public interface IPickup
+{
+	void Pickup();
+}

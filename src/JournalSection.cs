@@ -1,0 +1,10 @@
+/// <summary>
+/// Tabs of the journal.
+/// </summary>
+public enum JournalSection
+{
+	LevelInfo,
+	Diary,
+	Encyclopedia,
+	Credits
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Screens the menu can switch to.
+/// </summary>
+public enum SubMenuType
+{
+	Main,
+	Blackboard,
+	OptionsSound,
+	OptionsGraphics,
+	OptionsDifficulty,
+	Journal,
+	Maps,
+	Characters,
+	GameOver
+}

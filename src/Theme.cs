@@ -1,0 +1,10 @@
+/// <summary>
+/// Level themes.
+/// </summary>
+public enum Theme
+{
+	Aztec,
+	Gothic,
+	Persian,
+	Atlantis
+}
