@@ -263,7 +263,7 @@ public static class AchievementHelper
                 break;
             case 54:
                 if (!_failedNoDoorsUsed &&
-                    GameData.difficulty >= Difficulty.Normal) AddLevelChallenge(Ach.NO_DOORS_USED, Stat.METERS_NO_DOORS, 25);
+                    GameData.difficulty >= Difficulty.Medium) AddLevelChallenge(Ach.NO_DOORS_USED, Stat.METERS_NO_DOORS, 25);
                 break;
             case 53:
                 if (!_failedNeverJump) AddLevelChallenge(Ach.NEVER_JUMPED, Stat.METERS_NO_JUMP, 25);

@@ -4,5 +4,6 @@
 internal enum Axis
 {
 	Horizontal,
-	Vertical
+	Vertical,
+	Both
 }

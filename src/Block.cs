@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-public interface IBlock
-{
-	Transform transform { get; }
-}
-
 /// <summary>
 /// A grid piece: after Register's delay it occupies its cell in Grid.main and re-checks its
 /// visibility each time the player moves, until Unregister.

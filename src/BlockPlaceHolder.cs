@@ -6,11 +6,11 @@ public class BlockPlaceHolder : IBlock, IHideable
 	/// <summary>
 	/// Gets triggered on block hidden
 	/// </summary>
-	public event System.EventHandler Hidden;
+	public event EventHandler Hidden;
 	/// <summary>
 	/// Gets triggered on block shown
 	/// </summary>
-	public event System.EventHandler Shown;
+	public event EventHandler Shown;
 	
 	/// <summary>
 	/// Gets triggered when the block is registered with the grid

@@ -91,4 +91,8 @@ public class CharacterSelectionScript : MenuClickableBase
 
         StartLevel();
     }
-}   
+
+    // TEMPORARY: written for real with the level choice (see the issues).
+    private void StartLevel() { throw new System.NotImplementedException(); }
+}
+   

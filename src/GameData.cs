@@ -32,7 +32,7 @@ public static class GameData
         else _tempLoot[type] += amount;
     }
 
-    public static int GetLoot(LootType type, bool temporary)
+    public static int GetLoot(LootType type, bool temporary = false)
     {
         Dictionary<LootType, int> dictionary;
         if (temporary)
@@ -91,7 +91,7 @@ public static class GameData
         }
     }
 
-    public static void SetLoot(LootType type, int amount, bool temporary)
+    public static void SetLoot(LootType type, int amount, bool temporary = false)
     {
         // Sets the count outright instead of adding to it.
         var from = temporary ? _tempLoot : _loot;

@@ -781,7 +781,7 @@ public partial class GameManager : MonoBehaviour
         DisableCameras();
 
         if (unloadLevel != null)
-            unloadLevel.Invoke(this, EventArgs.Empty);
+            unloadLevel.Invoke();
 
         yield return null;
 

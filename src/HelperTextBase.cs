@@ -78,7 +78,7 @@ public abstract class HelperTextBase : MonoBehaviour
     /// </summary>
     /// <param name="hint">Hint to show</param>
     /// <param name="oneTimeOnly">True: only shows its text once, False: show it whenever triggered</param>
-    public void ShowHelp(Hint hint, bool oneTimeOnly)
+    public void ShowHelp(Hint hint, bool oneTimeOnly = false)
     {
         // Keyed by hint type, so two instances of one hint class count as the same hint.
         if (this._hintsShown.ContainsKey(hint.GetType()))

@@ -2,7 +2,7 @@ using System;
 
 public class JournalHighscoreFilterButton : JournalVisualButton
 {
-    public Action clicked;
+    public System.Action clicked;
 
     private bool _isSelected;
 

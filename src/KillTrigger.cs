@@ -63,7 +63,7 @@ public struct DieArgs
 	public DeathCause cause;
 	public GameObject obj;
 
-	public DieArgs(DeathCause cause, GameObject obj)
+	public DieArgs(DeathCause cause, GameObject obj = null)
 	{
 		this.cause = cause;
 		this.obj = obj;

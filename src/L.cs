@@ -17,7 +17,7 @@ public static class L
 		if (initialized) {
 			return;
 		}
-		if (language == Language.Unknown) {
+		if (language == Language.Default) {
 			Debug.LogError("No language specified!");
 			language = Language.English;
 		}

@@ -431,14 +431,14 @@ public abstract class Player : MonoBehaviour
 		Block block = Grid.main.GetBlock(position) as Block;
 		if (block)
 		{
-			block.Tag();
+			block.Tag(true);
 		}
 		else
 		{
 			Wall wall = Grid.main.GetWall(position) as Wall;
 			if (wall)
 			{
-				wall.Tag();
+				wall.Tag(true);
 			}
 		}
 	}

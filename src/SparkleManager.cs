@@ -201,7 +201,7 @@ public class SparkleManager : Manager
 	private void MenuJournal()
 	{
 		// Outside the level section, sparkle the temples.
-		if (JournalPageManager.main.currentSection != JournalSection.Levels)
+		if (JournalPageManager.main.currentSection != JournalSection.LevelInfo)
 		{
 			sparkleJournalTemples.emit	= true;
 			return;

@@ -146,8 +146,7 @@ public class SteamSystem : StatSystem {
 		}
 		// Downloads the global entries of the board found last, which the caller has just set to
 		// this one.
-		var handle = Steam.LeaderboardType.New | Steam.LeaderboardType.Global;
-		var success = Steam.DownloadLeaderboardEntries(handle);
+		var success = Steam.RequestEntriesLeaderboard(Steam.LeaderboardType.GLOBAL, 1, 10);
 		if (success) {
 			_leaderBoardStatus = LeaderBoardStatus.Requesting;
 		}
@@ -167,7 +166,7 @@ public class SteamSystem : StatSystem {
 			}
 			yield return 0;
 			// In the editor entries are never read, so this loop keeps waiting there.
-			if (!Application.isEditor && Steam.AreLeaderboardEntriesReady()) {
+			if (!Application.isEditor && Steam.LeaderboardStatus() == 2) {
 				try {
 					var complete = FillLeaderboard(board);
 					if (complete) break;

@@ -11,5 +11,6 @@ public enum SubMenuType
 	Journal,
 	Maps,
 	Characters,
-	GameOver
+	GameOver,
+	None
 }

@@ -116,12 +116,12 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 		{
 			// Columns 0 mod 8 and 6 mod 8 pair up two apart, so this wall fills both slots of the
 			// pair.
-			row.walls[Grid.Wrap(_pos.column - 2)] = this;
+			row.walls[Grid.Wrap(_pos.column - 2, Grid.main.width)] = this;
 		}
 
 		if (_pos.column % 8 == 6)
 		{
-			row.walls[Grid.Wrap(_pos.column + 2)] = this;
+			row.walls[Grid.Wrap(_pos.column + 2, Grid.main.width)] = this;
 		}
 		
 		Registered();
@@ -313,7 +313,7 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 	
 	public void Refresh()
 	{
-		var newHidden = Grid.GetPosHidden(_pos);
+		var newHidden = Grid.GetPosHidden(_pos, true);
 		// Only acts when the hidden state changes, so repeated player moves don't restart fades.
 		if(newHidden == hidden)
 			return;
