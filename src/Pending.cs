@@ -61,22 +61,6 @@ public class ReferenceHelper<T> : MonoBehaviour where T : ReferenceHelper<T>
 	public static TC Get<TC>(string name) where TC : Component { throw new NotImplementedException(); }
 }
 
-public class Manager : MonoBehaviour
-{
-	public static AtlantisKeyManager atlantisKeyManager;
-	public static CameraOptionsManager cameraOptionsManager;
-	public static JournalDiaryManager diaryManager;
-	public static JournalInstructionsManager instructionsManager;
-	public static JournalLevelInfoManager levelInfoManager;
-	public static LocationManager locationManager;
-	public static MapManager mapManager;
-	public static OptionsManager optionsManager;
-	public static ProfileButtonManager profileButtonManager;
-	public static SparkleManager sparkleManager;
-	public static SubMenuManager subMenuManager;
-	public virtual void Awake() {}
-}
-
 public class JournalPageManager : MonoBehaviour
 {
 	public static JournalPageManager main;
