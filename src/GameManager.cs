@@ -160,7 +160,86 @@ public partial class GameManager : MonoBehaviour
             if (gem.type > maxLootType)
                 gem.GetComponent<Spawnable>().chance = 0;
         }
+    }
+
+    /// <summary>
+    /// The level's run. Once the grid holds the starting door, the player comes out of it: a life
+    /// begins, and a level's first one (no door left yet) starts the level. Then, every second
+    /// while the game runs, the rows far above the player are filled, locked and cleared, the
+    /// blocks and walls in sight are counted, and the wall in sight best ranked for it spawns a
+    /// block, except while the player comes out of a door. Once the map is taken, treasure comes
+    /// out of the walls in sight while the end-game chance lasts.
+    /// </summary>
+    IEnumerator RunLevelSequence()
+    {
+        while (_grid.rows.Count <= GameData.startingDoor.row + 1)
+            yield return null;
+
+        if (GameData.lastDepth == 0)
+            AchievementHelper.LevelStarting();
+        PlayerLeaveDoor((Wall)_grid.GetWall(GameData.startingDoor));
+        AchievementHelper.Spawned();
+
+        _gameInitialized = true;
         StartCoroutine(StatTicker());
+
+        while (true)
+        {
+            var time = Time.time + 1;
+            while (Time.time < time) yield return null;
+
+            if (!enabled) continue;
+
+            Shuffle();
+            _grid.DisposeRow();
+
+            var walls = VisibleWalls();
+
+            if (endGameMode && _chanceForTreasure >= 1 && walls.Count > 0)
+            {
+                _chanceForTreasure -= 1;
+                var wall = walls[random.Next(walls.Count)];
+                var treasure = SpawnFunction.SpawnFromPool(wall.spawnTarget, "LevelEndTreasure");
+                if (treasure != null && treasure.GetComponent<Treasure>())
+                    treasures.Add(treasure.GetComponent<Treasure>());
+            }
+
+            if (Time.time < _noActionsTime) continue;
+
+            _ranking.Clear();
+            var playerPosition = player.gridPosition;
+            foreach (var wall in walls)
+            {
+                var columns = Mathf.Abs(wall.position.column - playerPosition.x);
+                columns = Mathf.Min(columns, Grid.TotalWidth - columns);
+                var distance = Mathf.RoundToInt(columns + Mathf.Abs(wall.position.row - playerPosition.y));
+                _ranking.Add(new SpawnBlockAction(wall, distance));
+            }
+            _ranking.RemoveAll(action => action.Priority == -1);
+            _ranking.Sort(CompareActions);
+
+            if (_ranking.Count > 0)
+                yield return StartCoroutine(_ranking[0].Sequence());
+        }
+    }
+
+    /// <summary>
+    /// The walls at the positions in sight, counting the blocks and walls there on the way.
+    /// </summary>
+    List<Wall> VisibleWalls()
+    {
+        var walls = new List<Wall>();
+        visibleBlockCount = 0;
+        visibleWallCount = 0;
+        foreach (var position in visiblePositions.Values)
+        {
+            if (_grid.GetBlock(position) as Block) visibleBlockCount++;
+            var wall = _grid.GetWall(position) as Wall;
+            if (!wall || walls.Contains(wall)) continue;
+            visibleWallCount++;
+            walls.Add(wall);
+        }
+        return walls;
     }
 
     IEnumerator StatTicker()

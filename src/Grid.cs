@@ -640,4 +640,107 @@ public partial class Grid : MonoBehaviour
     {
         return difX * difX + difYSq <= _sightRangeSq;
     }
+
+    /// <summary>
+    /// The columns round the tower, as a length for the shoves along a row.
+    /// </summary>
+    public static float size
+    {
+        get { return TotalWidth; }
+    }
+
+    /// <summary>
+    /// The columns round the tower.
+    /// </summary>
+    public int width
+    {
+        get { return TotalWidth; }
+    }
+
+    public Vector3 GetBlockPosition(Position position)
+    {
+        return Slice.BlockPosition(position.column, position.row);
+    }
+
+    /// <summary>
+    /// Whether the position lies in a built row and within the columns round the tower.
+    /// </summary>
+    public static bool IsValidPosition(Position position)
+    {
+        if (position.row < 0 || position.row >= main.rows.Count) return false;
+        if (main.rows[position.row].blocks == null) return false;
+        return position.column >= 0 && position.column < TotalWidth;
+    }
+
+    public static int GetX(int column)
+    {
+        return Mathf.RoundToInt(Slice.BlockPosition(column, 0).x);
+    }
+
+    public static int GetZ(int column)
+    {
+        return Mathf.RoundToInt(Slice.BlockPosition(column, 0).z);
+    }
+
+    /// <summary>
+    /// Builds one column of the slice in the making: its wall, its block and its fog. A door
+    /// stands at nextDoor with room in front of it, on a floor of blocks that hold no danger; the
+    /// row above the level's end holds the map and the end door and no blocks, and the last row is
+    /// the floor that crumbles once the map is taken.
+    /// </summary>
+    void CreateColumn(int column)
+    {
+        Slice slice = _currentBuildSlice;
+        int row = slice.row;
+        int depth = GameData.info.depth;
+        column = Wrap(column, TotalWidth);
+        var position = new Position(row, column);
+        var theme = ReferenceHelper<ThemeHelper>.main;
+
+        // The corner column has no wall; the wall beside a corner stands for both its sides.
+        if (column % 8 != 7 && slice.walls[column] == null)
+        {
+            Spawnable wallSpawnable;
+            if (row == nextDoor.row && column == nextDoor.column)
+                wallSpawnable = row == depth - 1 ? theme.endDoorWall : theme.doorWall;
+            else if (row == depth - 1 && column == mapWallColumn)
+                wallSpawnable = theme.scrollBlockPrefab;
+            else
+                wallSpawnable = ObjectPool.GetRandomSpawnable("Walls");
+
+            var wallObject = (GameObject)Instantiate(wallSpawnable.gameObject, Slice.WallPosition(column, row), Slice.BlockRotation(column));
+            var wall = wallObject.GetComponent<Wall>();
+            wall.position = position;
+            slice.walls[column] = wall;
+            if (column % 8 == 6) slice.walls[(column + 2) % TotalWidth] = wall;
+        }
+
+        bool doorRoom = row == nextDoor.row && Math.Abs(column - nextDoor.column) <= 1;
+        bool doorFloor = row == nextDoor.row + 1 && Math.Abs(column - nextDoor.column) <= 1;
+
+        Spawnable blockSpawnable = null;
+        if (row == depth)
+            blockSpawnable = ObjectPool.GetRandomSpawnable("LevelEndBlocks");
+        else if (row == depth - 1 || doorRoom)
+            blockSpawnable = null;
+        else if (doorFloor)
+        {
+            blockSpawnable = ObjectPool.GetRandomSpawnable("Blocks");
+            GetZeroDifficultySpawnable(ref blockSpawnable);
+        }
+        else if (generateBlock(column, row))
+            blockSpawnable = ObjectPool.GetRandomSpawnable("Blocks");
+
+        if (blockSpawnable != null)
+        {
+            var blockObject = (GameObject)Instantiate(blockSpawnable.gameObject, Slice.BlockPosition(column, row), Slice.BlockRotation(column));
+            var block = blockObject.GetComponent<Block>();
+            block.position = position;
+            slice.blocks[column] = block;
+        }
+
+        var fog = (Fog)Instantiate(fogPrefab, Slice.BlockPosition(column, row), Slice.BlockRotation(column));
+        fog.position = position;
+        slice.fog[column] = fog;
+    }
 }

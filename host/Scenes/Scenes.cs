@@ -11,5 +11,6 @@ public static partial class Scenes
 		Engine.RegisterScene(First, Copyright);
 		Engine.RegisterScene("intro", Intro);
 		Engine.RegisterScene(AppSettings.ScreenMenu, Menu);
+		RegisterLevel();
 	}
 }

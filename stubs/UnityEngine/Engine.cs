@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<string, System.Action>> _scenes = new List<KeyValuePair<string, System.Action>>();
 		static readonly List<KeyValuePair<Object, float>> _doomed = new List<KeyValuePair<Object, float>>();
 		static readonly List<Component> _pending = new List<Component>();
-		static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		static int _loading;
 		static string _levelToLoad;
 		static bool _quitRequested;
@@ -33,6 +33,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			_objects.Clear();
+			changes++;
 			_scenes.Clear();
 			_doomed.Clear();
 			_pending.Clear();
@@ -58,12 +59,23 @@ namespace UnityEngine
 		public static GameObject Asset(GameObject go)
 		{
 			go.isAsset = true;
+			changes++;
 			return go;
 		}
 
-		internal static IEnumerable<GameObject> SceneObjects()
+		/// <summary>Counts the changes to the set of objects and components (made, destroyed, moved to another parent).</summary>
+		internal static int changes;
+		static List<GameObject> _scene;
+		static int _sceneAt = -1;
+
+		/// <summary>The objects in the scene, listed anew only after the set of objects changed.</summary>
+		internal static List<GameObject> SceneObjects()
 		{
-			return _objects.Where(g => !g.destroyed && !g.transform.root.gameObject.isAsset).ToList();
+			if (_sceneAt != changes) {
+				_scene = _objects.Where(g => !g.destroyed && !g.partOfAsset).ToList();
+				_sceneAt = changes;
+			}
+			return _scene;
 		}
 
 		internal static IDisposable Loading()
@@ -85,6 +97,7 @@ namespace UnityEngine
 
 		internal static void Created(GameObject go)
 		{
+			changes++;
 			_objects.Add(go);
 			if (_loading > 0) _pending.Add(go.transform);
 		}
@@ -95,7 +108,7 @@ namespace UnityEngine
 			else Activate(c);
 		}
 
-		static bool InScene(GameObject go) { return !go.destroyed && !go.transform.root.gameObject.isAsset; }
+		static bool InScene(GameObject go) { return !go.destroyed && !go.partOfAsset; }
 
 		static void Activate(Component c)
 		{
@@ -153,7 +166,7 @@ namespace UnityEngine
 
 		static MethodInfo Method(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			lock (_methods) {
 				if (_methods.TryGetValue(key, out MethodInfo found)) return found;
 				for (Type t = type; t != null && found == null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -209,7 +222,7 @@ namespace UnityEngine
 
 		internal static void Report(Exception e)
 		{
-			var frame = new System.Diagnostics.StackTrace(e, true).GetFrames()?.FirstOrDefault(f => f.GetMethod()?.DeclaringType?.Assembly != typeof(Engine).Assembly);
+			var frame = new System.Diagnostics.StackTrace(e, true).GetFrames()?.FirstOrDefault(f => f.GetMethod()?.DeclaringType?.Assembly != typeof(Engine).Assembly && f.GetMethod()?.DeclaringType?.Assembly != typeof(object).Assembly);
 			string where = frame == null ? "" : " (at " + frame.GetMethod().DeclaringType + "." + frame.GetMethod().Name + ")";
 			Debug.LogError(e.GetType().Name + ": " + e.Message + where);
 		}
@@ -259,7 +272,8 @@ namespace UnityEngine
 			Broadcast("Update", null, true);
 			Coroutines.Resume(false);
 			foreach (GameObject go in SceneObjects())
-				foreach (Animation a in go.GetComponents<Animation>()) if (a.live) a.Advance(Time.deltaTime);
+				for (int i = 0; i < go.components.Count; i++)
+					if (go.components[i] is Animation a && a.live && !a.destroyed) a.Advance(Time.deltaTime);
 			Broadcast("LateUpdate", null, true);
 			EndFrame();
 		}
@@ -309,6 +323,7 @@ namespace UnityEngine
 		internal static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed) return;
+			changes++;
 			if (obj is GameObject go) {
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c);

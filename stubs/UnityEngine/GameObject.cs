@@ -10,6 +10,15 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
 		internal bool isAsset;
+
+		/// <summary>True for a prefab and every object under one, even when the prefab hangs under a scene object.</summary>
+		internal bool partOfAsset
+		{
+			get {
+				for (Transform t = transform; t != null; t = t.parent) if (t.gameObject.isAsset) return true;
+				return false;
+			}
+		}
 		bool _active = true;
 
 		public string tag = "Untagged";
@@ -32,12 +41,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
 
-		/// <summary>The object's own flag, as the engine of this game has it (a child may be active under an inactive parent).</summary>
+		/// <summary>
+		/// The object's own flag, as the engine of this game has it (a child may be active under an inactive parent).
+		/// A prefab keeps the flags it was built with: ObjectPool deactivates the prefabs that it holds, and the
+		/// copies it spawns of them must come out as built.
+		/// </summary>
 		public bool active
 		{
 			get { return _active; }
 			set {
-				if (_active == value) return;
+				if (_active == value || partOfAsset) return;
 				_active = value;
 				Engine.ActiveChanged(this);
 			}
@@ -58,6 +71,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			Engine.changes++;
 			return c;
 		}
 

@@ -73,10 +73,12 @@ namespace UnityEngine
 			get {
 				Bounds local = LocalBox();
 				Matrix4x4 m = transform.localToWorldMatrix;
-				var b = new Bounds(m.MultiplyPoint3x4(local.min), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-					b.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
-				return b;
+				Vector3 e = local.extents;
+				var extents = new Vector3(
+					Math.Abs(m.m00) * e.x + Math.Abs(m.m01) * e.y + Math.Abs(m.m02) * e.z,
+					Math.Abs(m.m10) * e.x + Math.Abs(m.m11) * e.y + Math.Abs(m.m12) * e.z,
+					Math.Abs(m.m20) * e.x + Math.Abs(m.m21) * e.y + Math.Abs(m.m22) * e.z);
+				return new Bounds(m.MultiplyPoint3x4(local.center), extents * 2);
 			}
 		}
 
@@ -167,11 +169,17 @@ namespace UnityEngine
 			else _ignored.Remove(Pair(a, b));
 		}
 
+		static List<Collider> _colliders;
+		static int _collidersAt = -1;
+
 		static List<Collider> AllColliders()
 		{
+			if (_collidersAt != Engine.changes) {
+				_colliders = Engine.SceneObjects().SelectMany(go => go.GetComponents<Collider>()).ToList();
+				_collidersAt = Engine.changes;
+			}
 			var all = new List<Collider>();
-			foreach (GameObject go in Engine.SceneObjects())
-				if (go.active) foreach (Collider c in go.GetComponents<Collider>()) if (c.Solid) all.Add(c);
+			foreach (Collider c in _colliders) if (c.Solid) all.Add(c);
 			return all;
 		}
 
@@ -184,11 +192,13 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			List<Collider> all = AllColliders();
+			var boxes = all.ToDictionary(c => c, c => c.bounds);
 			var contacts = new HashSet<long>();
 			foreach (Rigidbody body in all.Select(c => c.attachedRigidbody).Where(b => b != null).Distinct().ToList()) {
 				if (body.moveTo.HasValue) {
 					body.position = body.moveTo.Value;
 					body.moveTo = null;
+					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
 				}
 				if (body.isKinematic || body.IsSleeping()) continue;
 				if (body.useGravity) body.velocity += gravity * dt;
@@ -200,10 +210,10 @@ namespace UnityEngine
 					float delta = velocity[a] * dt;
 					if (delta == 0) continue;
 					foreach (Collider mine in own) {
-						Bounds box = mine.bounds;
+						Bounds box = boxes[mine];
 						foreach (Collider other in all) {
 							if (other.isTrigger || other.attachedRigidbody == body || _ignored.Contains(Pair(mine, other))) continue;
-							Bounds wall = other.bounds;
+							Bounds wall = boxes[other];
 							if (!OverlapExcept(box, wall, a)) continue;
 							float gap = delta > 0 ? wall.min[a] - box.max[a] : wall.max[a] - box.min[a];
 							if (delta > 0 ? gap < -Skin || gap >= delta : gap > Skin || gap <= delta) continue;
@@ -220,12 +230,13 @@ namespace UnityEngine
 					Vector3 step = Vector3.zero;
 					step[a] = delta;
 					body.position += step;
+					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
 				}
 				body.velocity = velocity;
 				if (body.velocity.magnitude < body.sleepVelocity && body.sleepVelocity > 0 && contacts.Count > 0) body.velocity = Vector3.zero;
 			}
 			_contacts = contacts;
-			Triggers(all);
+			Triggers(all, boxes);
 		}
 
 		static bool OverlapExcept(Bounds a, Bounds b, int axis)
@@ -235,12 +246,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Triggers(List<Collider> all)
+		static void Triggers(List<Collider> all, Dictionary<Collider, Bounds> boxes)
 		{
 			var now = new HashSet<long>();
 			_byId.Clear();
 			foreach (Collider c in all) _byId[c.GetInstanceID()] = c;
-			var boxes = all.ToDictionary(c => c, c => c.bounds);
 			foreach (Collider trigger in all.Where(c => c.isTrigger)) {
 				foreach (Collider other in all) {
 					if (other == trigger || trigger.attachedRigidbody == null && other.attachedRigidbody == null) continue;

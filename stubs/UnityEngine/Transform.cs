@@ -39,6 +39,7 @@ namespace UnityEngine
 
 		internal void SetParentRaw(Transform newParent)
 		{
+			Engine.changes++;
 			if (_parent != null) _parent.children.Remove(this);
 			_parent = newParent;
 			if (_parent != null) _parent.children.Add(this);

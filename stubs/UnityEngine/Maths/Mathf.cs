@@ -21,6 +21,7 @@ namespace UnityEngine
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
 
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
