@@ -31,7 +31,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// What every character has: a body on the Player layer (two boxes tagged Player), its sensors (feet, front,
+	/// What every character has: a body on the Player layer (a capsule and a sphere, tagged Player), its sensors (feet, front,
 	/// back and two sweet spots inside it), its sounds, a hand, a death effect and an animation for each
 	/// CharacterAnimations value.
 	/// </summary>
@@ -40,10 +40,10 @@ public static partial class Scenes
 		GameObject go = player.gameObject;
 		go.layer = Layer("Player");
 		go.tag = "Player";
-		player.colliderA = Add<BoxCollider>(go, c => c.size = new Vector3(0.5f, 0.96f, 0.5f));
+		player.colliderA = Add<CapsuleCollider>(go, c => { c.radius = 0.25f; c.height = 0.96f; });
 		GameObject upper = Obj("Upper Body", go.transform, new Vector3(0, 0.2f, 0));
 		upper.tag = "Player";
-		player.colliderB = Add<BoxCollider>(upper, c => c.size = new Vector3(0.4f, 0.5f, 0.4f));
+		player.colliderB = Add<SphereCollider>(upper, c => c.radius = 0.2f);
 		player.sensorFeet = SensorObject(go, "Sensor Feet", new Vector3(0, -0.3f, 0), new Vector3(90, 0, 0), 0.25f);
 		player.sensorFront = SensorObject(go, "Sensor Front", Vector3.zero, new Vector3(0, 90, 0), 0.4f);
 		player.sensorBack = SensorObject(go, "Sensor Back", Vector3.zero, new Vector3(0, -90, 0), 0.4f);

@@ -37,7 +37,7 @@ public static partial class Scenes
 			s.minValue = 50;
 			s.maxValue = 120;
 		});
-		GameObject key = PoolItem(treasure, "Key", 1, 0);
+		GameObject key = PoolItem(treasure, "Key", 3, 0);
 		TreasureBody(key, 0.3f).useGravity = false;
 		Pickup(Add<Key>(key, k => k.pickupEffect = effect));
 
@@ -89,7 +89,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A trap on a block or wall: it idles until the player comes near the trigger, then plays its clip and
-	/// idles again; while the clip plays, its kill trigger (if it has a cause of death) at the same place kills.
+	/// idles again; while the clip plays, its kill trigger (if it has a cause of death) kills in the middle of
+	/// that place, so a player who turns back in time lives, and the multiplier rises by a whole step.
 	/// </summary>
 	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, DeathCause? cause) where T : Trap
 	{
@@ -106,8 +107,8 @@ public static partial class Scenes
 			Add<BoxCollider>(kill, c => { c.isTrigger = true; c.size = new Vector3(0.8f, 0.8f, 0.8f); });
 			killTrigger = Add<KillTrigger>(kill, k => { k.activatorTag = "Player"; k.cause = cause.Value; k.enabled = 1; });
 		}
-		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; });
-		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = 0.8f; });
+		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; t.scoreMultiplier = 1; });
+		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = 1f; });
 		return trap;
 	}
 
@@ -119,8 +120,8 @@ public static partial class Scenes
 		idle.wrapMode = WrapMode.Loop;
 		AnimationClip fire = Clip("crumbleTrap", 0.5f, (0.5f, "Crash"));
 		Anim(go, true, idle, fire, Clip("crumbleTrap armed", 0.5f));
-		CrumbleTrap trap = Add<CrumbleTrap>(go, t => t.idleAnimation = idle);
-		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, new Vector3(0, 1, 0)), t => {
+		CrumbleTrap trap = Add<CrumbleTrap>(go, t => { t.idleAnimation = idle; t.scoreMultiplier = 0.5f; });
+		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, new Vector3(0, 0.6f, 0)), t => {
 			t.target = trap;
 			t.animationClip = fire;
 			t.type = Trigger.TriggerType.Sphere;
@@ -159,7 +160,7 @@ public static partial class Scenes
 
 	static void Interaction(Transform host, Interactable target, Vector3 at)
 	{
-		Add<InteractTrigger>(Obj("Interact Trigger", host, at), t => { t.target = target; t.type = Trigger.TriggerType.Sphere; t.distance = 0.8f; });
+		Add<InteractTrigger>(Obj("Interact Trigger", host, at), t => { t.target = target; t.type = Trigger.TriggerType.Sphere; t.distance = 1f; });
 	}
 
 	/// <summary>A small body of treasure that the tower stops.</summary>
@@ -191,7 +192,7 @@ public static partial class Scenes
 	{
 		GameObject go = PoolItem(pool, "GoldPile", 4, 0);
 		TreasureBody(go, 0.5f);
-		Anim(go, false, Clip("pile_disappear", 1.5f));
+		Anim(go, false, Clip("treasure", 1f), Clip("pile_disappear", 1.5f));
 		Collider left = Add<BoxCollider>(Obj("Left", go.transform, new Vector3(-0.3f, 0, 0)), c => c.size = Vector3.one * 0.2f);
 		Collider right = Add<BoxCollider>(Obj("Right", go.transform, new Vector3(0.3f, 0, 0)), c => c.size = Vector3.one * 0.2f);
 		GoldPile pile = Add<GoldPile>(go, g => { g.left = left; g.right = right; g.value = 25; g.pickupEffect = effect; });

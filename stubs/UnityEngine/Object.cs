@@ -70,6 +70,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfTypeAll(Type type) { return FindObjectsOfType(type); }
 
+		/// <summary>The active objects of a type, in an array of that type (as the engine gives it, so it may be cast to one).</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
@@ -78,7 +79,9 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(go)) found.Add(go);
 				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			var array = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
 		}
 	}
 

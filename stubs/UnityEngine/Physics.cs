@@ -68,18 +68,18 @@ namespace UnityEngine
 		internal bool Solid { get { return !destroyed && _enabled && gameObject.active && (attachedRigidbody == null || attachedRigidbody.detectCollisions); } }
 
 		/// <summary>The box that the collider fills in world space.</summary>
-		public Bounds bounds
+		public Bounds bounds { get { return WorldBox(); } }
+
+		internal virtual Bounds WorldBox()
 		{
-			get {
-				Bounds local = LocalBox();
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Vector3 e = local.extents;
-				var extents = new Vector3(
-					Math.Abs(m.m00) * e.x + Math.Abs(m.m01) * e.y + Math.Abs(m.m02) * e.z,
-					Math.Abs(m.m10) * e.x + Math.Abs(m.m11) * e.y + Math.Abs(m.m12) * e.z,
-					Math.Abs(m.m20) * e.x + Math.Abs(m.m21) * e.y + Math.Abs(m.m22) * e.z);
-				return new Bounds(m.MultiplyPoint3x4(local.center), extents * 2);
-			}
+			Bounds local = LocalBox();
+			Matrix4x4 m = transform.localToWorldMatrix;
+			Vector3 e = local.extents;
+			var extents = new Vector3(
+				Math.Abs(m.m00) * e.x + Math.Abs(m.m01) * e.y + Math.Abs(m.m02) * e.z,
+				Math.Abs(m.m10) * e.x + Math.Abs(m.m11) * e.y + Math.Abs(m.m12) * e.z,
+				Math.Abs(m.m20) * e.x + Math.Abs(m.m21) * e.y + Math.Abs(m.m22) * e.z);
+			return new Bounds(m.MultiplyPoint3x4(local.center), extents * 2);
 		}
 
 		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one); }
@@ -92,18 +92,36 @@ namespace UnityEngine
 		internal override Bounds LocalBox() { return new Bounds(center, size); }
 	}
 
+	/// <summary>A sphere: its box keeps its size however it is turned.</summary>
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f;
 		internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * radius * 2); }
+
+		internal override Bounds WorldBox()
+		{
+			Vector3 s = transform.lossyScale;
+			float r = radius * Mathf.Max(Math.Abs(s.x), Mathf.Max(Math.Abs(s.y), Math.Abs(s.z)));
+			return new Bounds(transform.TransformPoint(center), Vector3.one * r * 2);
+		}
 	}
 
+	/// <summary>An upright capsule: its box is the box round its axis and radius, so turning it about its axis keeps it.</summary>
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f, height = 2f;
 		internal override Bounds LocalBox() { return new Bounds(center, new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2)); }
+
+		internal override Bounds WorldBox()
+		{
+			Vector3 s = transform.lossyScale;
+			float r = radius * Mathf.Max(Math.Abs(s.x), Math.Abs(s.z));
+			Vector3 axis = transform.up * Mathf.Max(0, height * 0.5f * Math.Abs(s.y) - r);
+			var extents = new Vector3(Math.Abs(axis.x) + r, Math.Abs(axis.y) + r, Math.Abs(axis.z) + r);
+			return new Bounds(transform.TransformPoint(center), extents * 2);
+		}
 	}
 
 	public class MeshCollider : Collider {}
