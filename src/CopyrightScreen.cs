@@ -18,6 +18,9 @@ public class CopyrightScreen : MonoBehaviour
 				Application.Quit();
 		}
 
+		// The saved language picks the text file before any text is asked for.
+		L.Load(Options.main.language);
+
 		if (Options.main.initialized) {
 			// Saved sizes are clamped to at least 800x600, so a saved 640x480 starts at 800x600.
 			_width = Mathf.Max(Options.main.resolutionWidth, 800);

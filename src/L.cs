@@ -58,7 +58,7 @@ public static class L
 
 	public static void Save()
 	{
-		_data.Save("assets/resources/" + _language + "/text.xml");
+		_data.Save(Application.dataPath + "/Resources/" + _language + "/text.xml");
 	}
 	
 	/// <summary>

@@ -11,6 +11,8 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
+		/// <summary>The folder that holds the Resources folder (the project's Assets folder in the editor).</summary>
+		public static string dataPath { get { return System.IO.Path.GetDirectoryName(System.IO.Path.TrimEndingDirectorySeparator(Resources.root)); } }
 
 		/// <summary>The machine the stand-in really runs on.</summary>
 		public static RuntimePlatform platform
