@@ -95,22 +95,6 @@ public class SoundManagerMain : MonoBehaviour { public static SoundManagerMain m
 public class SoundManagerTheme : MonoBehaviour { public static SoundManagerTheme main; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
 public class SoundManagerOptions : MonoBehaviour { public static SoundManagerOptions main; public AudioClip buttonPress, dialogClick, chalkWrite; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
 
-public static class Stats
-{
-	public static void UnlockAchievement(Ach a) {}
-	public static int GetIntStat(Stat s) { return 0; }
-	public static void SetIntStat(Stat s, int v) {}
-	public static void ModifyStat(Stat s, int v) {}
-	public static void ProgressAchievement(Ach a, Stat s, int change, int goal, int notifyStep) {}
-	public static void ProgressSetAchievement(Ach a, Stat s, int value, int goal, int notifyStep, bool dontUnlock) {}
-}
-
-public static class StatsHost
-{
-	public static bool hasStatSystem { get { return false; } }
-	public static StatSystem getStatSystem { get { return null; } }
-}
-
 public class Highscore
 {
 	public string name;

@@ -380,9 +380,8 @@ public class SteamSystem : StatSystem {
 			var cappedValue = (int)System.Math.Min(goal, newValue);
 			success = Steam.SetStatisticInt(stat.ToString(), cappedValue);
 			if (!success) Debug.Log("STEAM: Achievement progress set failed: " + achievement);
-			// Unlike the additive path this rounds the old value itself up, e.g. 10 with step 5
-			// gives 10, and a value of 0 never notifies.
-			var prevThreshold = System.Math.Ceiling((double)value/notifyStep) * notifyStep;
+			// Smallest multiple of notifyStep above the old value, as in the additive path.
+			var prevThreshold = System.Math.Ceiling((double)(value + 1)/notifyStep) * notifyStep;
 			if (prevThreshold > 0 && cappedValue >= prevThreshold) {
 				Steam.RunCallbacks();
 				var uValue = (uint) System.Math.Max(0, cappedValue);
@@ -567,9 +566,6 @@ public class SteamSystem : StatSystem {
 				var read = Steam.FileRead(builder.ToString(), bytes, size);
 				var encoder = new System.Text.UTF8Encoding();
 				output = encoder.GetString(bytes);
-				// The first character is dropped from the decoded text, so an empty file makes
-				// Substring throw.
-				output = output.Substring(1);
 				return;
 			}
 		}

@@ -7,6 +7,10 @@ public static partial class Scenes
 	{
 		MainCamera();
 		Add<CopyrightScreen>(Obj("Copyright"));
+		// The StatSingleton, kept through every scene, with the StatSystem that AppSettings.System names as its child.
+		GameObject stats = Obj("StatSingleton");
+		Add<SteamSystem>(Obj("SteamSystem", stats.transform));
+		Add<StatsHost>(stats);
 	}
 
 	/// <summary>The intro plays one clip; its end calls SkipIntro.LoadMenu, and a key skips to near its end.</summary>

@@ -313,6 +313,13 @@ EXPORT int32_t SetAchievementProgress(const char *name, uint32_t currentProgress
 	return done(1);
 }
 
+/* Test only, like SetSubscribedForTest: the progress last set (the notification the player saw). */
+EXPORT int32_t AchievementProgressForTest(const char *name) {
+	LOCK();
+	Achievement *a = find_achievement(name, 0);
+	return done(a ? (int32_t)a->progress : 0);
+}
+
 /* A stat is int or float by its first write; reading it as the other type fails. A stat never
  * written reads as 0 of either type. */
 EXPORT int32_t GetStatisticFloat(const char *name, float *value) {
