@@ -40,7 +40,6 @@ public class OptionsManager : Manager {
 	}
 
 	public static void SelectProfile(int id){
-		Debug.Log("Selecting profile "+Options.profiles[id].name);
 		// The outgoing profile is saved first so switching does not lose its settings.
 		if(Options.SessionInfo.profileLoaded && Options.SessionInfo.currentProfile.exists){
 			Options.SessionInfo.currentProfile.Save();
@@ -52,6 +51,7 @@ public class OptionsManager : Manager {
 		
 		// Reloads every slot so the selected profile reflects what is on disk.
 		LoadProfiles();
+		Debug.Log("Selecting profile "+Options.profiles[id].name);
 		Options.SessionInfo.currentProfile = Options.profiles[id];
 		PreferenceSaver.Load(ref Options.SessionInfo.currentProfile, Options.SessionInfo.currentProfile.identifier, false);
 		Options.SessionInfo.profileLoaded = true;

@@ -53,7 +53,6 @@ public class SimplexNoiseGenerator
 public class Tentacle : MonoBehaviour { public int intermediateSide; }
 public class GargoyleShooter : MonoBehaviour { public bool left, right; }
 public class Projectile : MonoBehaviour { public Collider ignoreCollider; }
-public class SSAOEffect : Behaviour {}
 
 public class ReferenceHelper<T> : MonoBehaviour where T : ReferenceHelper<T>
 {
@@ -93,7 +92,6 @@ public class HintMultiplier2 : Hint {}
 public class SoundManagerPlayer : MonoBehaviour { public AudioClip touchGround, tentacle; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
 public class SoundManagerMain : MonoBehaviour { public static SoundManagerMain main; public AudioClip keySpawn, gemSpawn; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
 public class SoundManagerTheme : MonoBehaviour { public static SoundManagerTheme main; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
-public class SoundManagerOptions : MonoBehaviour { public static SoundManagerOptions main; public AudioClip buttonPress, dialogClick, chalkWrite; public AudioClip GetSound(string name) { throw new NotImplementedException(); } }
 
 public static class Stats
 {
@@ -147,31 +145,6 @@ public class LevelInfo : ContentBase<LevelInfo>, IJournalData
 	public PoolItem[] GetPoolInfo(string pool) { return null; }
 }
 
-public class LevelProgressInfo
-{
-	public int id;
-	public bool completed;
-	public int medalLevel;
-	public LevelProgressInfo() {}
-	public LevelProgressInfo(int profileId, int levelNumber) { id = levelNumber; }
-	public void Reset() { completed = false; medalLevel = 0; }
-}
-
-[Serializable]
-public class Preference
-{
-	public string identifier;
-	public Preference() {}
-	public Preference(string identifier) { this.identifier = identifier; }
-	public virtual void Save(bool forceRegistry) {}
-}
-
-public static class PreferenceSaver
-{
-	public static void Load<T>(ref T obj, string identifier, bool forceRegistry) {}
-	public static void Save(object obj, string identifier, bool forceRegistry) {}
-}
-
 public partial class Grid
 {
 	public int width { get { throw new NotImplementedException(); } }
@@ -193,13 +166,3 @@ public partial class MeshCombineUtility
 	static void CopyTangents(int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform) { throw new NotImplementedException(); }
 }
 
-public static class PendingProfile
-{
-	extension(Profile p)
-	{
-		public Binds binds { get { throw new NotImplementedException(); } }
-		public Vector2Names Dpad { get { throw new NotImplementedException(); } }
-	}
-}
-public class Binds { public KeyCode Forward, Strafe, Backward, StrafeLeft; }
-public class Vector2Names { public string x, y; }

@@ -44,6 +44,7 @@ namespace UnityEngine
 			sceneLoaded = null;
 			Time.Reset();
 			Input.Reset();
+			PlayerPrefs.Reset();
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = null;
 		}
