@@ -92,7 +92,25 @@ public class CharacterSelectionScript : MenuClickableBase
         StartLevel();
     }
 
-    // TEMPORARY: written for real with the level choice (see the issues).
-    private void StartLevel() { throw new System.NotImplementedException(); }
+    /// <summary>
+    /// Sets up the run from the chosen location (GameData.info), character and the profile, then
+    /// loads the theme's loader scene, e.g. "aztec loader".
+    /// </summary>
+    private void StartLevel()
+    {
+        Profile profile = OptionsManager.GetCurrentProfile();
+        GameData.difficulty = (Difficulty) profile.difficulty;
+        // Medium (0.5) leaves the spawn chances as set; Easy gives 0, Extreme 1.5.
+        GameData.difficultyFactor = profile.difficulty * 0.5f;
+        // The profile's campaign seed, varied by level.
+        GameData.randomSeed = profile.campaignSeed + GameData.info.levelNumber;
+        // A fresh run: from the top, no score, no key.
+        GameData.startingDoor = new Position();
+        GameData.lastScore = 0;
+        GameData.gotKey = false;
+        GameData.levelCompleted = false;
+        GameData.gaveUp = false;
+        Application.LoadLevel(GameData.info.theme.ToString().ToLower() + " loader");
+    }
 }
    

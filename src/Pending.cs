@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Detail {}
-
 public struct Position
 {
 	public int row, column;
@@ -60,29 +58,6 @@ public class ReferenceHelper<T> : MonoBehaviour where T : ReferenceHelper<T>
 	public static TC Get<TC>(string name) where TC : Component { throw new NotImplementedException(); }
 }
 
-public class JournalPageManager : MonoBehaviour
-{
-	public static JournalPageManager main;
-	public JournalSection currentSection;
-	public event Action<JournalSection> onChangeSection;
-	public void RequestSection(JournalSection section, int page) { throw new NotImplementedException(); }
-	public void FlipForward() { throw new NotImplementedException(); }
-	public void FlipBackward() { throw new NotImplementedException(); }
-}
-
-public abstract class JournalVisualButton : MonoBehaviour
-{
-	public virtual void OnMouseUp() {}
-	public virtual void OnMouseExit() {}
-	protected void ClickSound() {}
-	protected void ShowSelected() {}
-	protected void ShowUnselected() {}
-}
-
-public class JournalRenderTarget : MonoBehaviour { public void Initialize(int pageNumber) {} }
-
-public static class SceneLocalizer { public static void LocalizeTypes(Transform root) {} }
-
 public class HintEnergy : Hint {}
 public class HintScore : Hint {}
 public class HintDepth : Hint {}
@@ -107,42 +82,6 @@ public static class StatsHost
 {
 	public static bool hasStatSystem { get { return false; } }
 	public static StatSystem getStatSystem { get { return null; } }
-}
-
-public class Highscore
-{
-	public string name;
-	public int points;
-	public long date;
-	public Difficulty difficulty;
-}
-
-public class ScoreBoard
-{
-	public enum Type { Friends, Global }
-	public string name;
-	public bool loaded;
-	public List<Highscore> scores = new List<Highscore>();
-	public int GetScoreIndex(Highscore score) { throw new NotImplementedException(); }
-	public virtual void Load() {}
-	public virtual void Save() {}
-	public virtual void SubmitScore(Highscore score) {}
-}
-
-public class LocalScoreBoard : ScoreBoard { public LocalScoreBoard(int levelNumber, Character character) {} }
-public class OnlineScoreBoard : ScoreBoard { public OnlineScoreBoard(string levelName, Character character, ScoreBoard.Type type) {} }
-
-public interface IJournalData {}
-
-public class LevelInfo : ContentBase<LevelInfo>, IJournalData
-{
-	public class PoolItem { public string name; public float chance, modifier; }
-	public string name;
-	public Theme theme;
-	public bool discPiece, gemUpgrade;
-	public int depth, difficulty, doorFrequencyMin, doorFrequencyMax, unlocksLevelA, unlocksLevelB;
-	public bool noChests, noEndCrumbling, loweredThreshold;
-	public PoolItem[] GetPoolInfo(string pool) { return null; }
 }
 
 public partial class Grid
