@@ -12,5 +12,6 @@ public enum SubMenuType
 	Maps,
 	Characters,
 	GameOver,
-	None
+	// No sub-menu open: the overview, which is the main menu.
+	None = Main
 }

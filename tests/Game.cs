@@ -9,9 +9,13 @@ using Xunit;
 
 public static class Game
 {
+	/// <summary>The tests' own preferences file, never the user's.</summary>
+	public static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs");
+
 	/// <summary>A fresh engine with the host's scenes, the first one loaded.</summary>
 	public static void Start()
 	{
+		PlayerPrefs.file = Prefs;
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene(Scenes.First);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's legacy animation: named clips with a length, states whose time advances
-// with the clock, queued plays and animation events that call a named method at a clip's time. No poses.
+// with the clock, queued plays and animation events that call a named method at a clip's time. The only poses
+// are a clip's transform curves, which Sample applies.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		internal readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
 		public float length { get; private set; }
 		public WrapMode wrapMode;
 		public float frameRate = 30;
@@ -30,6 +32,9 @@ namespace UnityEngine
 		}
 
 		public void AddEvent(AnimationEvent evt) { events.Add(evt); events.Sort((a, b) => a.time.CompareTo(b.time)); }
+
+		/// <summary>A curve of a transform's "localPosition.x" (y, z) or "localRotation.x" (y, z, w) under the relative path.</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves.Add((relativePath, propertyName, curve)); }
 	}
 
 	public sealed class AnimationEvent
@@ -169,7 +174,21 @@ namespace UnityEngine
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) Stop(s); }
 		public void Rewind() { foreach (AnimationState s in _states) s.time = 0; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() {}
+		/// <summary>Applies the transform curves of the enabled states at their times.</summary>
+		public void Sample()
+		{
+			foreach (AnimationState s in _states.Where(s => s.enabled && s.weight > 0))
+				foreach (var c in s.clip.curves) {
+					Transform t = c.path == "" ? transform : transform.Find(c.path);
+					if (t == null) continue;
+					float v = c.curve.Evaluate(s.time);
+					string[] p = c.property.Split('.');
+					if (p[0] == "localPosition") { Vector3 l = t.localPosition; l[Axis(p[1])] = v; t.localPosition = l; }
+					else if (p[0] == "localRotation") { Quaternion r = t.localRotation; r[Axis(p[1])] = v; t.localRotation = r; }
+				}
+		}
+
+		static int Axis(string name) { return "xyzw".IndexOf(name, StringComparison.Ordinal); }
 
 		/// <summary>Moves every playing state on by the frame's time, firing the events it passes and ending clips that run out.</summary>
 		internal void Advance(float dt)

@@ -72,7 +72,7 @@ namespace UnityEngine
 		internal static GameObject hovered { get { return _mouseOver; } }
 
 		/// <summary>True while commands wait for their frames.</summary>
-		public static bool busy { get { return _queue.Count > 0 || _nextFrame.Count > 0; } }
+		public static bool busy { get { return _queue.Count > 0 || _nextFrame.Count > 0 || _typed.Length > 0; } }
 
 		static void Down(KeyCode key) { _held.Add(key); _down.Add(key); }
 		static void Up(KeyCode key) { if (_held.Remove(key)) _up.Add(key); }
@@ -97,7 +97,8 @@ namespace UnityEngine
 		internal static void SendMouseMessages()
 		{
 			GameObject over = _mouseOver;
-			if (over == null) return;
+			// An object destroyed under the mouse (a scene loaded on its click) leaves nothing to finish.
+			if (over == null) { _mouseOver = null; _entered = _leaving = false; return; }
 			if (!_entered) Engine.Notify(over, "OnMouseEnter", null);
 			_entered = true;
 			Engine.Notify(over, "OnMouseOver", null);

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		/// <summary>The file that holds the preferences (tests point it elsewhere first thing).</summary>
-		public static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "prefs");
+		public static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "prefs");
 
 		static Dictionary<string, string> _prefs;
 		static string _readFrom;
@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-			File.WriteAllText(file, JsonSerializer.Serialize(Prefs));
+			File.WriteAllText(file, JsonSerializer.Serialize(Prefs, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}
 }

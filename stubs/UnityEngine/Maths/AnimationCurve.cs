@@ -18,6 +18,13 @@ namespace UnityEngine
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
 			new AnimationCurve(new[] { timeStart, timeEnd }, new[] { valueStart, valueEnd }, new float[2], new float[2]);
 
+		// A straight line between two keys.
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float slope = timeEnd > timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
+			return new AnimationCurve(new[] { timeStart, timeEnd }, new[] { valueStart, valueEnd }, new[] { slope, slope }, new[] { slope, slope });
+		}
+
 		public float Evaluate(float time)
 		{
 			int n = times.Length;

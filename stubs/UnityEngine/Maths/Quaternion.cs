@@ -19,6 +19,19 @@ namespace UnityEngine
 			this.w = w;
 		}
 
+		public float this[int i]
+		{
+			get => i == 0 ? x : i == 1 ? y : i == 2 ? z : i == 3 ? w : throw new IndexOutOfRangeException("Invalid Quaternion index!");
+			set
+			{
+				if (i == 0) x = value;
+				else if (i == 1) y = value;
+				else if (i == 2) z = value;
+				else if (i == 3) w = value;
+				else throw new IndexOutOfRangeException("Invalid Quaternion index!");
+			}
+		}
+
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
 		// Degrees; applied about z first, then x, then y (world axes), so q = qy * qx * qz.
