@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>The levels that have a level info file, in the order that they unlock.</summary>
-	public static readonly int[] Levels = { 1, 10, 12, 13, 15, 29, 32, 33, 34, 35, 52, 53, 54, 70 };
+	static readonly int[] MapLevels = { 1, 10, 12, 13, 15, 29, 32, 33, 34, 35, 52, 53, 54, 70 };
 
 	static void MenuJournal()
 	{
@@ -16,8 +16,8 @@ public static partial class Scenes
 			m.persianPrefab = Miniature("Persian temple", Theme.Persian);
 			m.atlantisPrefab = Miniature("Atlantis temple", Theme.Atlantis);
 		});
-		for (int i = 0; i < Levels.Length; i++) {
-			int level = Levels[i];
+		for (int i = 0; i < MapLevels.Length; i++) {
+			int level = MapLevels[i];
 			Add<MenuMapLocation>(Button("Location " + level, map.transform, new Vector3(1.5f * i, 0, 0)), l => {
 				l.levelInfoFile = (TextAsset)Resources.Load("Levels/Level" + level, typeof(TextAsset));
 				l.diaryEntryFile = (TextAsset)Resources.Load("Diary/Level" + level, typeof(TextAsset));
