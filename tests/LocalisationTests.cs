@@ -37,9 +37,11 @@ public class LocalisationTests
 	public void TheSavedLanguageTranslatesSwapsTexturesAndRecordsNewTexts()
 	{
 		WithResources(dir => {
-			Options.main.language = Language.German;
-			L.initialized = false;
 			Game.Start();
+			Options.main.language = Language.German;
+			PreferenceSaver.Save(Options.main, "", true);
+			L.initialized = false;
+			Game.Start(true);
 			Assert.Equal("Klicke auf 'Tempel betreten'.", new HintStart().text);
 			Assert.Equal("Please wait...", new HintPleaseWait().text);
 

@@ -12,7 +12,7 @@ public class StatsTests
 	static bool Unlocked(Ach achievement) { GetAchievementUnlocked(achievement.ToString(), out bool unlocked); return unlocked; }
 
 	/// <summary>Starts the game with the player set as subscribed, all stats cleared; undoes both after.</summary>
-	static void Subscribed(Action test)
+	static void Subscribed(System.Action test)
 	{
 		SetSubscribedForTest(1);
 		try {
@@ -92,16 +92,17 @@ public class StatsTests
 	public void ScoresQueuedForTwoBoardsGoOutAndComeBackWhenTheBoardsLoad()
 	{
 		Subscribed(() => {
-			StatSystem system = StatsHost.getStatSystem;
-			var a = new ScoreBoard { name = "Test board A" };
-			var b = new ScoreBoard { name = "Test board B" };
+			var a = new OnlineScoreBoard("Test A", Character.Dan, ScoreBoard.Type.Global);
+			var b = new OnlineScoreBoard("Test B", Character.Ann, ScoreBoard.Type.Global);
 			var date = new DateTime(2012, 3, 4).ToBinary();
-			system.SubmitScore(a, new Highscore { points = 500, date = date, difficulty = Difficulty.Hard });
-			system.SubmitScore(b, new Highscore { points = 700, date = date });
-			system.SubmitScore(a, new Highscore { points = 300, date = date });
+			a.SubmitScore(new Highscore { points = 500, date = date, difficulty = Difficulty.Hard });
+			b.SubmitScore(new Highscore { points = 700, date = date });
+			a.SubmitScore(new Highscore { points = 300, date = date });
+			a.Save();
+			b.Save();
 			Game.Type("wait 1");
-			system.LoadScoreboard(a);
-			system.LoadScoreboard(b);
+			a.Load();
+			b.Load();
 			Game.Type("wait 1");
 			Assert.True(a.loaded && b.loaded);
 			Highscore top = Assert.Single(a.scores);
