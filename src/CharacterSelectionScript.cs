@@ -104,12 +104,14 @@ public class CharacterSelectionScript : MenuClickableBase
         GameData.difficultyFactor = profile.difficulty * 0.5f;
         // The profile's campaign seed, varied by level.
         GameData.randomSeed = profile.campaignSeed + GameData.info.levelNumber;
-        // A fresh run: from the top, no score, no key.
-        GameData.startingDoor = new Position();
+        // A fresh run: from the level's first door (where GameManager places the player, at the
+        // wall of column 3, row 6), no score, no key.
+        GameData.startingDoor = new Position(6, 3);
         GameData.lastScore = 0;
         GameData.gotKey = false;
         GameData.levelCompleted = false;
         GameData.gaveUp = false;
+        AchievementHelper.LevelStarting();
         Application.LoadLevel(GameData.info.theme.ToString().ToLower() + " loader");
     }
 }

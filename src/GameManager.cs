@@ -163,8 +163,8 @@ public partial class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The level's run. Once the grid holds the starting door, the player comes out of it: a life
-    /// begins, and a level's first one (no door left yet) starts the level. Then, every second
+    /// The level's run. Once the grid holds the starting door, the player comes out of it and a
+    /// life begins (the level itself started in the menu). Then, every second
     /// while the game runs, the rows far above the player are filled, locked and cleared, the
     /// blocks and walls in sight are counted, and the wall in sight best ranked for it spawns a
     /// block, except while the player comes out of a door. Once the map is taken, treasure comes
@@ -175,8 +175,6 @@ public partial class GameManager : MonoBehaviour
         while (_grid.rows.Count <= GameData.startingDoor.row + 1)
             yield return null;
 
-        if (GameData.lastDepth == 0)
-            AchievementHelper.LevelStarting();
         PlayerLeaveDoor((Wall)_grid.GetWall(GameData.startingDoor));
         AchievementHelper.Spawned();
 

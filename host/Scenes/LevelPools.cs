@@ -90,7 +90,7 @@ public static partial class Scenes
 	/// <summary>
 	/// A trap on a block or wall: it idles until the player comes near the trigger, then plays its clip and
 	/// idles again; while the clip plays, its kill trigger (if it has a cause of death) kills in the middle of
-	/// that place, so a player who turns back in time lives, and the multiplier rises by a whole step.
+	/// that place, so a player who turns back in time lives, and the multiplier meter rises by one and a half.
 	/// </summary>
 	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, DeathCause? cause) where T : Trap
 	{
@@ -107,7 +107,7 @@ public static partial class Scenes
 			Add<BoxCollider>(kill, c => { c.isTrigger = true; c.size = new Vector3(0.8f, 0.8f, 0.8f); });
 			killTrigger = Add<KillTrigger>(kill, k => { k.activatorTag = "Player"; k.cause = cause.Value; k.enabled = 1; });
 		}
-		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; t.scoreMultiplier = 1; });
+		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; t.scoreMultiplier = 1.5f; });
 		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = 1f; });
 		return trap;
 	}
@@ -188,13 +188,14 @@ public static partial class Scenes
 		}
 	}
 
+	/// <summary>A pile of gold: its body is its two sides, which the player passes through.</summary>
 	static GoldPile Pile(Transform pool, GameObject effect)
 	{
 		GameObject go = PoolItem(pool, "GoldPile", 4, 0);
-		TreasureBody(go, 0.5f);
+		Add<Rigidbody>(go);
 		Anim(go, false, Clip("treasure", 1f), Clip("pile_disappear", 1.5f));
-		Collider left = Add<BoxCollider>(Obj("Left", go.transform, new Vector3(-0.3f, 0, 0)), c => c.size = Vector3.one * 0.2f);
-		Collider right = Add<BoxCollider>(Obj("Right", go.transform, new Vector3(0.3f, 0, 0)), c => c.size = Vector3.one * 0.2f);
+		Collider left = Add<BoxCollider>(Obj("Left", go.transform, new Vector3(-0.15f, 0, 0)), c => c.size = Vector3.one * 0.3f);
+		Collider right = Add<BoxCollider>(Obj("Right", go.transform, new Vector3(0.15f, 0, 0)), c => c.size = Vector3.one * 0.3f);
 		GoldPile pile = Add<GoldPile>(go, g => { g.left = left; g.right = right; g.value = 25; g.pickupEffect = effect; });
 		Pickup(pile);
 		return pile;
