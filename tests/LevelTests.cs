@@ -8,7 +8,7 @@ using Xunit;
 public class LevelTests
 {
 	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann, with a set seed and first door.</summary>
-	static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, float wait = 3)
+	static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
 	{
 		Game.Menu();
 		Game.NewProfile(1, "Alice");
@@ -17,7 +17,7 @@ public class LevelTests
 		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4 };
 		GameData.character = Character.Ann;
 		GameData.difficultyFactor = 0.5f;
-		GameData.gemLevel = 5;
+		GameData.gemLevel = gemLevel;
 		GameData.randomSeed = seed;
 		GameData.startingDoor = new Position(doorRow, 3);
 		GameData.gotKey = key;
@@ -166,9 +166,14 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void APoolPicksByChanceWithTheDifficultyWeighingOnTheRiskyOnes()
+	public void APoolPicksByChanceWithTheDifficultyWeighingOnTheRiskyOnesAndTheGemLevelOnTheGems()
 	{
-		Level(4, wait: 1);
+		Level(4, gemLevel: 1, wait: 1);
+		var treasure = Enumerable.Range(0, 200).Select(i => ObjectPool.GetRandomSpawnable("Treasure")).ToList();
+		Assert.DoesNotContain(null, treasure);
+		Assert.All(treasure.Select(t => t.GetComponent<Gem>()).Where(g => g != null), g => Assert.Equal(LootType.BlueGem, g.type));
+		Assert.Contains(treasure, t => t.GetComponent<Gem>());
+
 		GameData.difficultyFactor = 1.5f;
 		GameObject go = new GameObject("PoolTest");
 		var pool = go.AddComponent<ObjectPool>();

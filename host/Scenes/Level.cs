@@ -35,9 +35,9 @@ public static partial class Scenes
 	static int Layer(string name) { return LayerMask.NameToLayer(name); }
 
 	/// <summary>
-	/// The level: the helpers first (the others read them on Awake), the sound managers, the pools, both
-	/// characters (GameManager enables the chosen one), the HUD, the hints, the camera, then GameManager and
-	/// Grid, which build the tower.
+	/// The level: the helpers first (the others read them on Awake), the sound managers, GameManager and Grid,
+	/// which build the tower, the pools, both characters (GameManager enables the chosen one), the HUD, the
+	/// hints and the camera.
 	/// </summary>
 	static void Level()
 	{
@@ -73,6 +73,13 @@ public static partial class Scenes
 		});
 		Add<SoundManagerTheme>(Obj("SoundManagerTheme"), s => s.sounds = new[] { Sound("blockBreak"), Sound("blockMoveLoop", 1f) });
 
+		// GameManager sets the treasure's chances by the gem level (Start) before the pools take them (theirs).
+		Add<GameManager>(Obj("GameManager"), g => g.multiplier = 1);
+		Add<Grid>(Obj("Grid"), g => {
+			g.lockedTop = Obj("Locked Top").transform;
+			g.fogPrefab = Add<Fog>(Engine.Asset(Obj("Fog")), f => f.renderer = Solid(f.gameObject));
+		});
+
 		Pools();
 
 		helper.characters = new[] { CharacterObject("Dan"), AnnObject() };
@@ -87,12 +94,6 @@ public static partial class Scenes
 		Camera camera = MainCamera();
 		Add<View>(camera.gameObject, v => v.distance = 12f);
 		Add<SSAOEffect>(Obj("SSAO", camera.transform));
-
-		Add<GameManager>(Obj("GameManager"), g => g.multiplier = 1);
-		Add<Grid>(Obj("Grid"), g => {
-			g.lockedTop = Obj("Locked Top").transform;
-			g.fogPrefab = Add<Fog>(Engine.Asset(Obj("Fog")), f => f.renderer = Solid(f.gameObject));
-		});
 	}
 
 	static GameObject Inactive(GameObject go)
