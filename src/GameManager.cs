@@ -164,11 +164,11 @@ public partial class GameManager : MonoBehaviour
 
     /// <summary>
     /// The level's run. Once the grid holds the starting door, the player comes out of it and a
-    /// life begins (the level itself started in the menu). Then, every second
-    /// while the game runs, the rows far above the player are filled, locked and cleared, the
-    /// blocks and walls in sight are counted, and the wall in sight best ranked for it spawns a
-    /// block, except while the player comes out of a door. Once the map is taken, treasure comes
-    /// out of the walls in sight while the end-game chance lasts.
+    /// life begins (the level itself started in the menu). Then, every second while the game runs,
+    /// the rows far above the player are filled, locked and cleared, the blocks and walls in sight
+    /// are counted, and the wall in sight best ranked for it spawns a block, except while the
+    /// player comes out of a door. Once the map is taken, treasure comes out of the walls in sight
+    /// while the end-game chance lasts.
     /// </summary>
     IEnumerator RunLevelSequence()
     {

@@ -14,7 +14,7 @@ public static partial class Scenes
 		Block crumble = BlockParts<Block>(PoolItem(blocks, "Crumble Block", 0.5f, 1));
 		Crumble(crumble.transform);
 		Block spikes = BlockParts<Block>(PoolItem(blocks, "Spike Block", 0.25f, 1));
-		TrapParts<Trap>(spikes.transform, "spikes", new Vector3(0, 1, 0), DeathCause.Spikes);
+		TrapParts<Trap>(spikes.transform, "spikes", new Vector3(0, 1, 0), 0.6f, DeathCause.Spikes);
 		BlockParts<TreasureSpace>(PoolItem(blocks, "Treasure Space", 2, -0.5f)).treasureChestPrefab = Chest(effect);
 
 		BlockParts<Block>(PoolItem(Pool("LevelBlocks", Clip("block_appear", 0.5f)), "Block", 1, 0));
@@ -22,9 +22,9 @@ public static partial class Scenes
 		Transform walls = Pool("Walls");
 		WallParts<Wall>(PoolItem(walls, "Wall", 10, 0));
 		Wall spikeWall = WallParts<Wall>(PoolItem(walls, "Spike Wall", 0.25f, 1));
-		TrapParts<Trap>(spikeWall.transform, "wall spikes", new Vector3(0, 0, -1), DeathCause.Spikes);
+		TrapParts<Trap>(spikeWall.transform, "wall spikes", new Vector3(0, 0, -1), 1f, DeathCause.Spikes);
 		Wall dispenser = WallParts<Wall>(PoolItem(walls, "Dispenser", 0.5f, 0));
-		TrapParts<WallDispenser>(dispenser.transform, "dispense", new Vector3(0, 0, -1), null).spawnTargetTreasure = dispenser.spawnTarget;
+		TrapParts<WallDispenser>(dispenser.transform, "dispense", new Vector3(0, 0, -1), 1f, null).spawnTargetTreasure = dispenser.spawnTarget;
 
 		Transform treasure = Pool("Treasure");
 		Gems(treasure, effect);
@@ -88,11 +88,12 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A trap on a block or wall: it idles until the player comes near the trigger, then plays its clip and
-	/// idles again; while the clip plays, its kill trigger (if it has a cause of death) kills in the middle of
-	/// that place, so a player who turns back in time lives, and the multiplier meter rises by one and a half.
+	/// A trap on a block or wall: it idles until the player comes within reach of the trigger, then plays its
+	/// clip and idles again; while the clip plays, its kill trigger (if it has a cause of death) kills in the
+	/// middle of that place, so a player who turns back in time from a wider reach lives, and the multiplier
+	/// meter rises by one and a half.
 	/// </summary>
-	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, DeathCause? cause) where T : Trap
+	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, float reach, DeathCause? cause) where T : Trap
 	{
 		GameObject go = Obj(name, host);
 		AnimationClip idle = Clip(name + " idle", 1f);
@@ -108,7 +109,7 @@ public static partial class Scenes
 			killTrigger = Add<KillTrigger>(kill, k => { k.activatorTag = "Player"; k.cause = cause.Value; k.enabled = 1; });
 		}
 		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; t.scoreMultiplier = 1.5f; });
-		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = 1f; });
+		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = reach; });
 		return trap;
 	}
 

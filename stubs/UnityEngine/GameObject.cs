@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
 		internal bool isAsset;
+		bool _active = true;
 
 		/// <summary>True for a prefab and every object under one, even when the prefab hangs under a scene object.</summary>
 		internal bool partOfAsset
@@ -19,7 +20,6 @@ namespace UnityEngine
 				return false;
 			}
 		}
-		bool _active = true;
 
 		public string tag = "Untagged";
 		public int layer;
