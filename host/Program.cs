@@ -104,11 +104,13 @@ public static class Program
 			.Cast<Component>().Where(c => c.name == name).Select(c => c.gameObject).FirstOrDefault();
 	}
 
-	/// <summary>The screen's stand-in: the text of every active GUIText and TextMesh.</summary>
+	/// <summary>The screen's stand-in: the text of every active GUIText on the screen (its place within 0 to 1) and TextMesh.</summary>
 	public static string[] Screen()
 	{
-		var texts = UnityEngine.Object.FindObjectsOfType(typeof(GUIText)).Cast<GUIText>().Where(t => t.enabled).Select(t => t.name + ": " + t.text)
+		var texts = UnityEngine.Object.FindObjectsOfType(typeof(GUIText)).Cast<GUIText>().Where(t => t.enabled && OnScreen(t.transform.position)).Select(t => t.name + ": " + t.text)
 			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().Where(t => t.renderer == null || t.renderer.enabled).Select(t => t.name + ": " + t.text));
 		return texts.Where(t => !t.EndsWith(": ")).Select(t => t.Replace("\n", " / ")).ToArray();
 	}
+
+	static bool OnScreen(Vector3 p) { return p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1; }
 }

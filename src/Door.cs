@@ -72,7 +72,8 @@ public class Door : Openable {
 
 		Hint.HelpVars.doorEntered = true;
 				
-		if ( !isEndDoor )
+		// Not while a hint sequence has hints to come: showing it would cut the sequence off.
+		if ( !isEndDoor && !HelperTextGame.main.helpTextQueued )
 		{
 			HelperTextGame.main.ShowHelp( new HintCheckpoint(), false );
 		}

@@ -345,6 +345,36 @@ public class HintHang : Hint {
 	}
 }
 
+public class HintEnergy : PointerTimedHint {
+	public HintEnergy () : base (6, Direction.Left, new Vector2 (0.1f, 0.9f), new Vector2 (40, 0)) {
+		text = L.Get ("This bar shows your energy. Pushing a block uses it all up; wait until it is full to push again.", "tutorial game");
+	}
+}
+
+public class HintScore : PointerTimedHint {
+	public HintScore () : base (6, Direction.Left, new Vector2 (0.1f, 0.95f), new Vector2 (60, -16)) {
+		text = L.Get ("This is your score. Pick up treasure to raise it.", "tutorial game");
+	}
+}
+
+public class HintDepth : PointerTimedHint {
+	public HintDepth () : base (6, Direction.Right, new Vector2 (0.95f, 0.5f), new Vector2 (-48, 150)) {
+		text = L.Get ("This shows how deep you are. The map lies at the bottom of the tower.", "tutorial game");
+	}
+}
+
+public class HintMultiplier : PointerTimedHint {
+	public HintMultiplier () : base (6, Direction.Right, new Vector2 (0.8f, 0.95f), new Vector2 (-48, -16)) {
+		text = L.Get ("Setting off a trap without getting killed raises your score multiplier.", "tutorial game");
+	}
+}
+
+public class HintMultiplier2 : PointerTimedHint {
+	public HintMultiplier2 () : base (6, Direction.Right, new Vector2 (0.8f, 0.9f), new Vector2 (-48, 0)) {
+		text = L.Get ("The multiplier drops again as this meter runs down.", "tutorial game");
+	}
+}
+
 public class HintDone : TimedHint {
 	public HintDone () : base (10) {
 		text = L.Get ("This should get you started. Good luck!", "tutorial game");

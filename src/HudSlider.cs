@@ -107,6 +107,25 @@ public class HudSlider : MenuClickableBase
     }
 
 
+    /// <summary>
+    /// Takes hold of the handle where it is pressed; LateUpdate moves it until the button is let go.
+    /// </summary>
+    public void OnMouseDown()
+    {
+        if (!MayClick()) {
+            return;
+        }
+
+        if (!_guiTexture) {
+            _guiTexture = guiTexture;
+        }
+
+        _dragged = true;
+        _startClickPosition = Input.mousePosition;
+        _startPosition = new Vector2(_guiTexture.pixelInset.x, _guiTexture.pixelInset.y);
+    }
+
+
     public void OnMouseUp()
     {
         if (!MayClick()) {

@@ -9,12 +9,6 @@ public class Tentacle : MonoBehaviour { public int intermediateSide; }
 public class GargoyleShooter : MonoBehaviour { public bool left, right; }
 public class Projectile : MonoBehaviour { public Collider ignoreCollider; }
 
-public class HintEnergy : Hint {}
-public class HintScore : Hint {}
-public class HintDepth : Hint {}
-public class HintMultiplier : Hint {}
-public class HintMultiplier2 : Hint {}
-
 public partial class MeshCombineUtility
 {
 	static void CopyTangents(int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform) { throw new NotImplementedException(); }

@@ -8,7 +8,7 @@ using Xunit;
 public class LevelTests
 {
 	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann, with a set seed and first door.</summary>
-	static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
+	internal static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
 	{
 		Game.Menu();
 		Game.NewProfile(1, "Alice");
@@ -79,6 +79,8 @@ public class LevelTests
 		string screen = Game.Type("show");
 		Assert.Contains("Score: 600", screen);
 		Assert.Contains("Multiplier: x2", screen);
+		Assert.Contains("Depth: -20 m", screen);
+		Assert.InRange(Hud.main.transform.FindChild("Multiplier Meter").guiTexture.pixelInset.width, 1, 100);
 	}
 
 	[Fact]
@@ -102,9 +104,12 @@ public class LevelTests
 		Level(4, key: true);
 		List<string> log = Log();
 		Game.Type("hold Horizontal 1", "wait 0.5", "release Horizontal", "wait 2", "hold Horizontal -1", "wait 0.4", "release Horizontal", "wait 1");
-		Game.Type("button Open", "wait 1", "button Open", "wait 4");
+		GUITexture keyImage = Hud.main.transform.FindChild("Key").guiTexture;
+		Assert.True(keyImage.enabled);
+		Game.Type("button Open", "wait 1", "button Open", "wait 3");
 		Assert.Contains("traveling to (14, 12)", log);
 		Assert.False(GameData.gotKey);
+		Assert.False(keyImage.enabled);
 		Assert.Equal(new Position(14, 12), GameData.startingDoor);
 		Assert.Equal(new Vector2(12, 14), Player.main.gridPosition, new Near());
 		Assert.Contains("Help Text: Save point reached.", Game.Type("show"));

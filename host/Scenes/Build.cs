@@ -30,6 +30,14 @@ public static partial class Scenes
 		return clip;
 	}
 
+	/// <summary>A clip that holds the objects at the paths at a height on the screen (a message shown, or moved off it below).</summary>
+	static AnimationClip Height(string name, float length, float y, params string[] paths)
+	{
+		AnimationClip clip = Clip(name, length);
+		foreach (string path in paths) clip.SetCurve(path, typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, y, length, y));
+		return clip;
+	}
+
 	/// <summary>An Animation holding the clips; the first is its default clip.</summary>
 	static Animation Anim(GameObject go, bool playAutomatically, params AnimationClip[] clips)
 	{

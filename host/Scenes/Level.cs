@@ -86,7 +86,7 @@ public static partial class Scenes
 
 		Hud hud = HudObject();
 		helper.keyTracker = hud.GetComponentInChildren<HudItemTracker>();
-		HelperTextGameObject();
+		HelperTextGameObject(hud);
 		GameObject cursor = Obj("Cursor");
 		Add<GUITexture>(cursor);
 		Add<Cursor>(cursor, c => c.hideWhenInactive = true);

@@ -85,7 +85,7 @@ public static partial class Scenes
 	{
 		GameObject go = Obj("Hud");
 		Anim(go, false, Clip("hud_appear", 0.5f), Clip("hud_idle", 1f), Clip("hud_victory", 1f), Clip("hud_score", 0.3f), Clip("hud_multiplier", 0.3f),
-			Clip("hud_strength", 0.3f), Clip("hud_helpTextAppear", 0.3f), Clip("hud_helpTextDisappear", 0.3f));
+			Clip("hud_strength", 0.3f), Height("hud_helpTextAppear", 0.3f, 0.2f, "Hints/Help Text", "Hints/Help Text Shadow"), Height("hud_helpTextDisappear", 0.3f, -1, "Hints/Help Text", "Hints/Help Text Shadow"));
 
 		Add<HudCounterTracker>(Text("Score", go.transform, 0.1f, 0.95f), t => { t.variable = HudVars.Score; t.duration = 0.3f; t.maxSpeed = 100000; });
 		Add<HudFormattedTracker>(Text("Depth", go.transform, 0.5f, 0.95f), t => { t.variable = HudVars.PlayerDepth; t.smooth = false; t.postfix = " m"; });
@@ -125,10 +125,10 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>The in-game hints: their text with its shadow, and the two pointing arrows (hidden until a hint shows one).</summary>
-	static void HelperTextGameObject()
+	/// <summary>The in-game hints, in the HUD (whose clips show and hide their text): their text with its shadow, and the two pointing arrows (hidden until a hint shows one).</summary>
+	static void HelperTextGameObject(Hud hud)
 	{
-		GameObject go = Obj("Hints");
+		GameObject go = Obj("Hints", hud.transform);
 		Add<HelperTextGame>(go, h => {
 			h.helpText = Text("Help Text", go.transform, 0.5f, 0.2f).GetComponent<GUIText>();
 			h.helpTextShadow = Text("Help Text Shadow", go.transform, 0.5f, 0.2f).GetComponent<GUIText>();

@@ -55,7 +55,7 @@ public static partial class Scenes
 			h.helpText = Gui("Help", help.transform, 0.5f, 0.2f);
 			h.helpTextShadow = Gui("Help shadow", help.transform, 0.5f, 0.2f);
 		});
-		Anim(help, false, Clip("hud hide message", 0.3f), Clip("hud show message", 0.3f), Clip("hud hide hints", 0.3f), Clip("hud show hints", 0.3f));
+		Anim(help, false, Height("hud hide message", 0.3f, -1, "Help", "Help shadow"), Height("hud show message", 0.3f, 0.2f, "Help", "Help shadow"), Clip("hud hide hints", 0.3f), Clip("hud show hints", 0.3f));
 
 		Add<MenuGameOverSequencer>(Obj("Menu sequencer"), s => {
 			s.lootSubMenu = lootMenu;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's legacy animation: named clips with a length, states whose time advances
 // with the clock, queued plays and animation events that call a named method at a clip's time. The only poses
-// are a clip's transform curves, which Sample applies.
+// are a clip's transform curves, which playing and Sample apply.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -177,20 +177,24 @@ namespace UnityEngine
 		/// <summary>Applies the transform curves of the enabled states at their times.</summary>
 		public void Sample()
 		{
-			foreach (AnimationState s in _states.Where(s => s.enabled && s.weight > 0))
-				foreach (var c in s.clip.curves) {
-					Transform t = c.path == "" ? transform : transform.Find(c.path);
-					if (t == null) continue;
-					float v = c.curve.Evaluate(s.time);
-					string[] p = c.property.Split('.');
-					if (p[0] == "localPosition") { Vector3 l = t.localPosition; l[Axis(p[1])] = v; t.localPosition = l; }
-					else if (p[0] == "localRotation") { Quaternion r = t.localRotation; r[Axis(p[1])] = v; t.localRotation = r; }
-				}
+			foreach (AnimationState s in _states.Where(s => s.enabled && s.weight > 0)) Apply(s);
+		}
+
+		void Apply(AnimationState s)
+		{
+			foreach (var c in s.clip.curves) {
+				Transform t = c.path == "" ? transform : transform.Find(c.path);
+				if (t == null) continue;
+				float v = c.curve.Evaluate(s.time);
+				string[] p = c.property.Split('.');
+				if (p[0] == "localPosition") { Vector3 l = t.localPosition; l[Axis(p[1])] = v; t.localPosition = l; }
+				else if (p[0] == "localRotation") { Quaternion r = t.localRotation; r[Axis(p[1])] = v; t.localRotation = r; }
+			}
 		}
 
 		static int Axis(string name) { return "xyzw".IndexOf(name, StringComparison.Ordinal); }
 
-		/// <summary>Moves every playing state on by the frame's time, firing the events it passes and ending clips that run out.</summary>
+		/// <summary>Moves every playing state on by the frame's time, firing the events it passes, posing the object by its curves and ending clips that run out.</summary>
 		internal void Advance(float dt)
 		{
 			if (!_autoPlayed) {
@@ -213,11 +217,15 @@ namespace UnityEngine
 					Fire(s, from, s.time);
 				} else if (s.time >= length && s.speed >= 0) {
 					Fire(s, from, length);
-					if (wrap == WrapMode.ClampForever) s.time = length;
-					else Stop(s);
+					s.time = length;
+					// A clip that runs out leaves its object in its last pose.
+					Apply(s);
+					if (wrap != WrapMode.ClampForever) Stop(s);
+					continue;
 				} else {
 					Fire(s, from, s.time);
 				}
+				Apply(s);
 			}
 			_states.RemoveAll(s => s.queued && !s.enabled && s.time == 0);
 			if (!_states.Any(s => s.enabled)) {
