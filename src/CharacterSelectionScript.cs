@@ -104,9 +104,10 @@ public class CharacterSelectionScript : MenuClickableBase
         GameData.difficultyFactor = profile.difficulty * 0.5f;
         // The profile's campaign seed, varied by level.
         GameData.randomSeed = profile.campaignSeed + GameData.info.levelNumber;
-        // A fresh run: from the top, no score, no key.
+        // A fresh run: from the top, no score, no loot, no key.
         GameData.startingDoor = new Position();
         GameData.lastScore = 0;
+        GameData.ResetLoot();
         GameData.gotKey = false;
         GameData.levelCompleted = false;
         GameData.gaveUp = false;

@@ -101,7 +101,8 @@ public static class GameData
 
     public static void ResetLoot()
     {
-        // Clears only the saved loot; the temporary loot is left as it is.
+        // Clears the saved and the temporary loot, so the next level starts with none.
         _loot = new Dictionary<LootType, int>();
+        _tempLoot = new Dictionary<LootType, int>();
     }
 }

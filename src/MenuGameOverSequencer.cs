@@ -499,7 +499,8 @@ public class MenuGameOverSequencer : MonoBehaviour
 					}
 				}
 				
-				bool showGemUpgrade = (unlockMapLocationA && unlockMapLocationA.levelInfo.gemUpgrade) || (unlockMapLocationB && unlockMapLocationB.levelInfo.gemUpgrade);
+				// The finished level's upgrade, as the map locations count it when the menu starts.
+				bool showGemUpgrade = completedLocation.levelInfo.gemUpgrade;
 				
 				if (showGemUpgrade)
 				{

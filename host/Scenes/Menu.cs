@@ -1,6 +1,6 @@
 // The start's set-up of the menu scene: the overview with its camera, sub-menus, hint box, tutorial, sounds,
 // sparkles and quit button. The profiles and options are in MenuOptions.cs, the map, journal and
-// characters in MenuJournal.cs.
+// characters in MenuJournal.cs, the treasure pile of a finished level in MenuTreasurePile.cs.
 using UnityEngine;
 
 public static partial class Scenes
@@ -46,6 +46,7 @@ public static partial class Scenes
 
 		MenuOptions();
 		MenuJournal();
+		TreasurePile();
 		// The camera holds every sub-menu's pose.
 		foreach (SubMenu menu in Object.FindObjectsOfType(typeof(SubMenu)))
 			if (cameraAnimation[menu.animationClip.name] == null) cameraAnimation.AddClip(menu.animationClip, menu.animationClip.name);
