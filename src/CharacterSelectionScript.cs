@@ -104,7 +104,7 @@ public class CharacterSelectionScript : MenuClickableBase
         GameData.difficultyFactor = profile.difficulty * 0.5f;
         // The profile's campaign seed, varied by level.
         GameData.randomSeed = profile.campaignSeed + GameData.info.levelNumber;
-        // A fresh run: from the top, no score, no loot, no key.
+        // A fresh run: from the top, no score, no key.
         GameData.startingDoor = new Position();
         GameData.lastScore = 0;
         GameData.ResetLoot();
