@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The menu's sounds: the buttons' own and the others by name.
 /// </summary>
-public class SoundManagerOptions : MonoBehaviour
+public class SoundManagerOptions : SoundManager
 {
 	public static SoundManagerOptions main;
 
@@ -11,23 +11,8 @@ public class SoundManagerOptions : MonoBehaviour
 	public AudioClip dialogClick;
 	public AudioClip chalkWrite;
 
-	public AudioClip[] sounds;
-
 	public void Awake()
 	{
 		main = this;
-	}
-
-	/// <summary>
-	/// The clip of that name, or null (nothing plays) when there is none.
-	/// </summary>
-	public AudioClip GetSound(string name)
-	{
-		foreach (AudioClip sound in sounds)
-		{
-			if (sound.name == name) return sound;
-		}
-		Debug.LogWarning("No sound called " + name);
-		return null;
 	}
 }
