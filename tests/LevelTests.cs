@@ -8,7 +8,7 @@ using Xunit;
 public class LevelTests
 {
 	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann, with a set seed and first door.</summary>
-	static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
+	internal static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
 	{
 		Game.Menu();
 		Game.NewProfile(1, "Alice");

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,26 +28,34 @@ public class TallyTests
 	[Fact]
 	public void AWonLevelRainsItsLootCountsTheFactorDownAndRecordsScoreMedalDiaryGemsAndUnlocks()
 	{
-		Game.Menu();
-		Game.NewProfile(1, "Alice");
+		LevelTests.Level(1, doorRow: 7, depth: 11, number: 12, theme: Theme.Atlantis);
+		Profile profile = OptionsManager.GetCurrentProfile();
+		// Level 12 is open after 1 and 10, and Ann plays once 29 is done.
+		foreach (int level in new[] { 1, 10, 29 }) profile.GetLevel(level).completed = true;
+		// Down to the map, round to the end door and out.
+		Game.Type("hold Horizontal 1", "wait 0.5", "release Horizontal", "wait 1", "hold Horizontal 1", "wait 0.3", "release Horizontal", "wait 1.5",
+			"hold Horizontal -1", "wait 0.75", "release Horizontal", "wait 0.5", "button Open", "wait 4");
+		Game.Type("hold Horizontal -1", "wait 4", "release Horizontal", "wait 0.5", "button Open");
+		while (Application.loadedLevelName != AppSettings.ScreenMenu) Game.Type("wait 0.1");
 		string errors = "";
 		System.Action<LogType, string> collect = (type, line) => { if (type == LogType.Error) errors += line + "\n"; };
 		Debug.logged += collect;
-		LevelWon(12, 1000, 48, 2, 1, 10);
-		Assert.Contains("Factor: x 1.5", Game.Type("wait 1.5", "show"));
-		string screen = Game.Type("wait 1.5", "show");
-		Assert.Equal(4 + 2, Treasures());
-		Assert.Contains("Score: 1,500", screen);
+		string points = Mathf.CeilToInt(GameData.lastScore * 1.5f).ToString("#,#");
+		int treasure = (GameData.GetLoot(LootType.Gold, true) + 11) / 12;
+		for (var gem = LootType.BlueGem; gem <= LootType.WhiteGem; gem++) treasure += GameData.GetLoot(gem, true);
+		Assert.Contains("Factor: x 1.5", Game.Type("wait 2", "show"));
+		string screen = Game.Type("wait 3", "show");
+		Assert.Equal(treasure, Treasures());
+		Assert.Contains("Score: " + points, screen);
 		Assert.Contains("Factor: x 1.0", screen);
 		screen = Game.Type("wait 4", "show");
 		Assert.Contains("new highscore and medal", screen);
-		Assert.Contains("Score points: 1,500", screen);
+		Assert.Contains("Score points: " + points, screen);
 		Assert.Contains("Diary text 1: Diary: Level 12 completed.", Game.Type("key Space", "wait 1.5", "show"));
 		Assert.Contains("new gem type", Game.Type("key Space", "wait 1", "show"));
 		Game.Type("key Space", "wait 5");
 		Debug.logged -= collect;
 		Assert.Equal("", errors);
-		Profile profile = OptionsManager.GetCurrentProfile();
 		Assert.Equal((int)MedalLevel.Bronze, profile.GetLevel(12).medalLevel);
 		Assert.Equal(new float[] { 1, 1, 0, 0 }, profile.medals);
 		Assert.True(Manager.locationManager.locations[13].unlocked);
@@ -56,7 +63,7 @@ public class TallyTests
 
 		Game.Menu(keepPrefs: true);
 		Game.Type("click Profile 1", "wait 1", "click Map", "wait 1", "click @Location 12", "wait 2");
-		Assert.Contains("Score points: 1,500", Game.Type("show"));
+		Assert.Contains("Score points: " + points, Game.Type("show"));
 		Assert.Equal(2, GameData.gemLevel);
 	}
 
