@@ -232,6 +232,17 @@ public partial class MeshCombineUtility
 		offset += vertexcount;	
 	}
 
+	static void CopyTangents (int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform)
+	{
+		// The direction turns like a normal; w keeps the sign of the binormal.
+		for (int i=0;i<src.Length;i++)
+		{
+			Vector3 tangent = transform.MultiplyVector(new Vector3(src[i].x, src[i].y, src[i].z)).normalized;
+			dst[i + offset] = new Vector4(tangent.x, tangent.y, tangent.z, src[i].w);
+		}
+		offset += vertexcount;
+	}
+
 	static void Copy (int vertexcount, Vector2[] src, Vector2[] dst, ref int offset)
 	{
 		for (int i=0;i<src.Length;i++)

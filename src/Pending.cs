@@ -15,8 +15,3 @@ public class HintDepth : Hint {}
 public class HintMultiplier : Hint {}
 public class HintMultiplier2 : Hint {}
 
-public partial class MeshCombineUtility
-{
-	static void CopyTangents(int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform) { throw new NotImplementedException(); }
-}
-
