@@ -108,6 +108,7 @@ public class CharacterSelectionScript : MenuClickableBase
         // wall of column 3, row 6), no score, no key.
         GameData.startingDoor = new Position(6, 3);
         GameData.lastScore = 0;
+        GameData.ResetLoot();
         GameData.gotKey = false;
         GameData.levelCompleted = false;
         GameData.gaveUp = false;

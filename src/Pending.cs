@@ -8,9 +8,3 @@ using UnityEngine;
 public class Tentacle : MonoBehaviour { public int intermediateSide; }
 public class GargoyleShooter : MonoBehaviour { public bool left, right; }
 public class Projectile : MonoBehaviour { public Collider ignoreCollider; }
-
-public partial class MeshCombineUtility
-{
-	static void CopyTangents(int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform) { throw new NotImplementedException(); }
-}
-
