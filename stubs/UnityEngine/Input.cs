@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Input: keys, buttons, axes, typed text and the mouse, set by the host or a test.
+// Stand-in for the Unity engine's Input: keys, buttons, axes, typed text and the mouse, set by the host or a test;
+// keys also press the buttons and move the axes that the game's input settings give them.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -123,10 +124,23 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
-		public static bool GetButton(string button) { return _buttonsHeld.Contains(button); }
-		public static bool GetButtonDown(string button) { return _buttonsDown.Contains(button); }
-		public static bool GetButtonUp(string button) { return _buttonsUp.Contains(button); }
-		public static float GetAxis(string axis) { return _axes.TryGetValue(axis ?? "", out float v) ? v : 0f; }
+		public static bool GetButton(string button) { return _buttonsHeld.Contains(button) || Keyed(button, _held); }
+		public static bool GetButtonDown(string button) { return _buttonsDown.Contains(button) || Keyed(button, _down); }
+		public static bool GetButtonUp(string button) { return _buttonsUp.Contains(button) || Keyed(button, _up); }
+
+		public static float GetAxis(string axis)
+		{
+			float keys = _axisKeys.TryGetValue(axis ?? "", out var k) ? (_held.Contains(k.positive) ? 1 : 0) - (_held.Contains(k.negative) ? 1 : 0) : 0;
+			return Mathf.Clamp((_axes.TryGetValue(axis ?? "", out float v) ? v : 0f) + keys, -1, 1);
+		}
+
+		/// <summary>The game's input settings: the keys that press each button, and each axis's negative and positive key.</summary>
+		static readonly Dictionary<string, KeyCode[]> _buttonKeys = new Dictionary<string, KeyCode[]> {
+			{ "Jump", new[] { KeyCode.Space, KeyCode.UpArrow } }, { "Open", new[] { KeyCode.Return, KeyCode.KeypadEnter } }, { "Action", new[] { KeyCode.LeftControl, KeyCode.RightControl } } };
+		static readonly Dictionary<string, (KeyCode negative, KeyCode positive)> _axisKeys = new Dictionary<string, (KeyCode, KeyCode)> {
+			{ "Horizontal", (KeyCode.LeftArrow, KeyCode.RightArrow) }, { "Vertical", (KeyCode.DownArrow, KeyCode.UpArrow) } };
+
+		static bool Keyed(string button, HashSet<KeyCode> keys) { return _buttonKeys.TryGetValue(button ?? "", out KeyCode[] k) && k.Any(keys.Contains); }
 		public static float GetAxisRaw(string axis) { return GetAxis(axis); }
 		public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
