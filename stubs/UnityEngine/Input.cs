@@ -133,6 +133,12 @@ namespace UnityEngine
 			float keys = _axisKeys.TryGetValue(axis ?? "", out var k) ? (_held.Contains(k.positive) ? 1 : 0) - (_held.Contains(k.negative) ? 1 : 0) : 0;
 			return Mathf.Clamp((_axes.TryGetValue(axis ?? "", out float v) ? v : 0f) + keys, -1, 1);
 		}
+		public static float GetAxisRaw(string axis) { return GetAxis(axis); }
+		public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
+		public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
+		public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
+		public static bool anyKey { get { return _held.Count > 0 || _buttonsHeld.Count > 0 || inputString.Length > 0; } }
+		public static bool anyKeyDown { get { return _down.Count > 0 || _buttonsDown.Count > 0 || inputString.Length > 0; } }
 
 		/// <summary>The game's input settings: the keys that press each button, and each axis's negative and positive key.</summary>
 		static readonly Dictionary<string, KeyCode[]> _buttonKeys = new Dictionary<string, KeyCode[]> {
@@ -141,11 +147,5 @@ namespace UnityEngine
 			{ "Horizontal", (KeyCode.LeftArrow, KeyCode.RightArrow) }, { "Vertical", (KeyCode.DownArrow, KeyCode.UpArrow) } };
 
 		static bool Keyed(string button, HashSet<KeyCode> keys) { return _buttonKeys.TryGetValue(button ?? "", out KeyCode[] k) && k.Any(keys.Contains); }
-		public static float GetAxisRaw(string axis) { return GetAxis(axis); }
-		public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return _held.Count > 0 || _buttonsHeld.Count > 0 || inputString.Length > 0; } }
-		public static bool anyKeyDown { get { return _down.Count > 0 || _buttonsDown.Count > 0 || inputString.Length > 0; } }
 	}
 }
