@@ -582,6 +582,30 @@ public static class AchievementHelper
         Stats.UnlockAchievement(Ach.PUSH_ALL_DIR);
     }
 
+    /// <summary>
+    /// Dan's shoves: a block pushed sideways, a block launched off his head, a crumble trap broken by a push
+    /// from above or below; each counts as a push in its direction.
+    /// </summary>
+    public static void PushBlock(Position position, Direction direction)
+    {
+        BlockPushed(direction);
+    }
+
+    public static void SpinBlock(Vector3 position, Direction direction)
+    {
+        BlockPushed(direction);
+    }
+
+    public static void CrumbleTrapCrashAbove(Position position, Direction direction)
+    {
+        BlockPushed(direction);
+    }
+
+    public static void CrumbleTrapCrashBelow(Position position, Direction direction)
+    {
+        BlockPushed(direction);
+    }
+
     public static void TrapTriggered(Trap trap)
     {
         _lastTriggeredTrap = trap;

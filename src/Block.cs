@@ -242,6 +242,43 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 
 #region shove
 
+	/// <summary>
+	/// True while physics has the block (falling after a crash or a push off the edge), so it can't be
+	/// pushed.
+	/// </summary>
+	public bool gravityPull
+	{
+		get { return !rigidbody.isKinematic; }
+	}
+
+	/// <summary>
+	/// Pushes the block along the grid in a direction (rows grow downward), or somewhere at random.
+	/// </summary>
+	public void Move(AchievementHelper.Direction direction, bool random)
+	{
+		Hint.HelpVars.pushed = true;
+		if (random)
+		{
+			StartCoroutine(MoveSequence());
+			return;
+		}
+		switch (direction)
+		{
+			case AchievementHelper.Direction.Up:
+				StartCoroutine(ShoveSequence(0, -1));
+				break;
+			case AchievementHelper.Direction.Down:
+				StartCoroutine(ShoveSequence(0, 1));
+				break;
+			case AchievementHelper.Direction.Left:
+				StartCoroutine(ShoveSequence(-1, 0));
+				break;
+			case AchievementHelper.Direction.Right:
+				StartCoroutine(ShoveSequence(1, 0));
+				break;
+		}
+	}
+
 	public IEnumerator ShoveSequence(int x, int y)
 	{
 		isBusy = true;
@@ -295,6 +332,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 			_hasMoved = true;
 			isMoving = true;
 		}
+		Hint.HelpVars.pushedEdge = true;
 		yield return StartCoroutine(ShoveToSequence(target));
 		Grid.main.rows[_pos.row].blocks[_pos.column] = null;
 		_moveOrigin = null;
@@ -337,6 +375,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		}
 		_moveTarget = checkPos;
 		yield return StartCoroutine(ShoveToSequence(Grid.main.GetBlockPosition(checkPos)));
+		position = checkPos;
 	}
 
 	IEnumerator ShoveToSequence(Vector3 target)

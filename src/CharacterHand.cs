@@ -3,8 +3,8 @@ using UnityEngine;
 public class CharacterHand : MonoBehaviour
 {
     private Vector3 offset;
-    private Quaternion angle;
-    private Vector3 scale;
+    private Quaternion angle = Quaternion.identity;
+    private Vector3 scale = Vector3.one;
     private Transform _held;
     private Transform _transform;
 

@@ -8,6 +8,7 @@
 
 using System.Collections;
 using UnityEngine;
+using Direction = AchievementHelper.Direction;
 
 internal class Dan : Player
 {
@@ -216,6 +217,8 @@ internal class Dan : Player
 				StartCoroutine(ShoveUp());
 			else if (Input.GetAxisRaw("Vertical") < -0.05f) //down
 				StartCoroutine(ShoveDown());
+			else
+				StartCoroutine(ThrowDynamite());
 		}
 	}
 	
@@ -275,13 +278,13 @@ internal class Dan : Player
 		 * get char dir, push
 		 */
 		
-		Position blockPos = GameManager.ApplySide(normalizedPosition,side)
-			+new Position(1,1*direction);
+		Position blockPos = gridPosition
+			+new Position(0,1*direction);
 		
 		Block block = Grid.main.GetBlock(blockPos) as Block;
 		if (block) 
 		{
-			AchievementHelper.PushBlock(GameManager.ApplySide(block.position,side),getSide);
+			AchievementHelper.PushBlock(GameManager.ApplySide(block.position,side),direction > 0 ? Direction.Right : Direction.Left);
 			
 			// Only steps toward the block and spends strength if controls were on; the push still
 			// happens otherwise.
@@ -290,7 +293,7 @@ internal class Dan : Player
 				strength = 0;
 				controlsEnabled = false;
 				
-				animation.StartOverrideAnimation(CharacterAnimations.Push,0.75f);
+				animation.StartOverrideAnimation(CharacterAnimations.ShoveHorizontal,0.75f);
 				
 				Vector3 target = new Vector3(block.transform.localPosition.x,transform.localPosition.y,block.transform.localPosition.z);
 				float t = 0;
@@ -311,16 +314,15 @@ internal class Dan : Player
 			
 			// The block two columns away is pushed first so the nearer block has space to move
 			// into.
-			blockPos = GameManager.ApplySide(normalizedPosition,side) + 
-				new Position(1,1*direction*2);
+			blockPos = gridPosition + 
+				new Position(0,1*direction*2);
 			
 			Block push = Grid.main.GetBlock(blockPos) as Block;
 			
-			if (push)
 			{
 				Direction dir = direction > 0 ? Direction.Right : Direction.Left;
 				// A block that is falling or locked is left in place.
-				if (!push.gravityPull && !push.locked) push.Move(dir,false);
+				if (push && !push.gravityPull && !push.locked) push.Move(dir,false);
 			
 				// direction is only ever -1 or 1 here, so the second argument is always false.
 				block.Move(dir,direction == 0);
@@ -332,13 +334,14 @@ internal class Dan : Player
 			{
 				AchievementHelper.Direction direction2 = GameManager.ApplySide(crumble.block.position, side).column < transform.position.x ? AchievementHelper.Direction.Left : AchievementHelper.Direction.Right;
 				crumble.Crash();
+				Hint.HelpVars.crumbleBroken = true;
 				AchievementHelper.CrumbleTrapCrashBelow(GameManager.ApplySide(crumble.block.position,side),direction2);
 			}
 		}
 		else
 		{
 			// Shoving at empty space plays the hit animation and still costs all strength.
-			animation.StartOverrideAnimation(CharacterAnimations.Hit,0.75f);
+			animation.StartOverrideAnimation(CharacterAnimations.AxeHit,0.75f);
 			strength = 0;
 		}
 		
@@ -352,23 +355,24 @@ internal class Dan : Player
 		 * if char above push char up
 		 * if bottom block move on top of char
 		 */
-		Position topRight = GameManager.ApplySide(this.normalizedPosition,this.side)
-			+new Position(2,turnedLeft?-1:1);
+		Position topRight = gridPosition
+			+new Position(1,turnedLeft?-1:1);
 		
 		if (Grid.main.GetBlock(topRight) as Block == null)
 		{
 			strength = 0;
-			animation.StartOverrideAnimation(CharacterAnimations.Hit,0.75f);
+			animation.StartOverrideAnimation(CharacterAnimations.AxeHit,0.75f);
 			yield break;
 		}
+		strength = 0;
 			
 		
-		Position startPos = GameManager.ApplySide(normalizedPosition,side)+new Position(1,0);
+		Position startPos = gridPosition+new Position(0,0);
 		
 		Position blockPos = new Position(startPos.row-1,startPos.column);
 		Block block = Grid.main.GetBlock(blockPos) as Block;
 		
-		// With no block just above the feet row, the block above that is launched sideways as a
+		// With no block just above his head, the block above that is launched sideways as a
 		// physics body.
 		if (block == null)
 		{
@@ -401,7 +405,7 @@ internal class Dan : Player
 				AchievementHelper.SpinBlock(GameManager.ApplySide(normalizedPosition,side),AchievementHelper.Direction.Right);
 				
 				// if another block on top of dynamite...
-				Position temp =  GameManager.ApplySide(normalizedPosition,side)+new Position(-3,0);
+				Position temp =  gridPosition+new Position(-3,0);
 				block = Grid.main.GetBlock(temp) as Block;
 				
 				if (block)
@@ -426,12 +430,11 @@ internal class Dan : Player
 		else
 		{
 			//block on top us
-			Position pushPos = GameManager.ApplySide(normalizedPosition,side)+new Position(-1,0);
+			Position pushPos = gridPosition+new Position(-2,0);
 			Block push = Grid.main.GetBlock(pushPos) as Block;
 			
-			if (push)
 			{
-				push.Move(Direction.Up,false);
+				if (push) push.Move(Direction.Up,false);
 				block.Move(Direction.Up,false);
 				
 				CrumbleTrap crumble = block.GetComponentInChildren<CrumbleTrap>();
@@ -440,6 +443,7 @@ internal class Dan : Player
 				if (crumble && GameManager.ApplySide(pushPos,side).row < GameManager.ApplySide(blockPos,side).row)
 				{
 					crumble.Crash();
+					Hint.HelpVars.crumbleBroken = true;
 					AchievementHelper.CrumbleTrapCrashAbove(GameManager.ApplySide(crumble.block.position,side),AchievementHelper.Direction.Up);
 				}
 			}
@@ -448,20 +452,21 @@ internal class Dan : Player
 	
 	private IEnumerator ShoveDown ()
 	{
-		Position br = GameManager.ApplySide(normalizedPosition,side)+new Position(1,turnedLeft?-1:1);
+		Position br = gridPosition+new Position(0,turnedLeft?-1:1);
 		
-		// Needs a block diagonally ahead to push from; otherwise the shove fails and strength is
+		// Needs a block beside him ahead to push from; otherwise the shove fails and strength is
 		// spent.
 		if (Grid.main.GetBlock(br) == null)
 		{
 			strength = 0;
-			animation.StartOverrideAnimation(CharacterAnimations.Hit,0.75f);
+			animation.StartOverrideAnimation(CharacterAnimations.AxeHit,0.75f);
 			yield break;
 		}
+		strength = 0;
 		
-		Position blockPos = GameManager.ApplySide(normalizedPosition,side)+new Position(2,0);
+		Position blockPos = gridPosition+new Position(1,0);
 		Block block = Grid.main.GetBlock(blockPos) as Block;
-		// The block two rows down is pushed down; with none there, the hero crouches one unit
+		// The block under him is pushed down; with none there, the hero crouches one unit
 		// lower instead.
 		if (block)
 		{
@@ -471,6 +476,7 @@ internal class Dan : Player
 			if (crumble)
 			{
 				crumble.Crash();
+				Hint.HelpVars.crumbleBroken = true;
 				AchievementHelper.CrumbleTrapCrashBelow(GameManager.ApplySide(crumble.block.position,side),AchievementHelper.Direction.Down);
 			}
 		}
@@ -480,7 +486,7 @@ internal class Dan : Player
 			Vector3 target = new Vector3(transform.localPosition.x,transform.localPosition.y-1,transform.localPosition.z);
 			controlsEnabled = false;
 			
-			animation.StartOverrideAnimation(CharacterAnimations.Crouch,0.75f);
+			animation.StartOverrideAnimation(CharacterAnimations.ShoveDown,0.75f);
 			float t = 0;
 			while (t < 1.0f)
 			{

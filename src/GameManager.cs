@@ -664,6 +664,15 @@ public partial class GameManager : MonoBehaviour
         return target * vector;
     }
 
+    /// <summary>
+    /// A grid position seen from a side, as the Vector3 form turns a point: its column counted from that
+    /// side's first column, round the tower.
+    /// </summary>
+    public static Position ApplySide(Position position, int side)
+    {
+        return new Position(position.row, Grid.Wrap((position.column - side * 8) % Grid.TotalWidth, Grid.TotalWidth));
+    }
+
     public static Vector3 ApplySideIntermediate(Vector3 vector, int intermediateSide)
     {
         var target = Quaternion.Euler(0, intermediateSide * 45, 0);

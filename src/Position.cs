@@ -28,6 +28,16 @@ public struct Position
 	}
 
 	/// <summary>
+	/// The cell at an offset from the cell nearest to a grid position (the column in x, the row in y), as
+	/// the player looks for the blocks round him.
+	/// </summary>
+	public static Position operator +(Vector2 gridPosition, Position offset)
+	{
+		Position position = RoundFromVector(gridPosition);
+		return new Position(position.row + offset.row, position.column + offset.column);
+	}
+
+	/// <summary>
 	/// One key for each cell of a cleaned position; GameManager.visiblePositions is keyed by it.
 	/// </summary>
 	public override int GetHashCode()

@@ -82,7 +82,7 @@ public static partial class Scenes
 
 		Pools();
 
-		helper.characters = new[] { CharacterObject("Dan"), AnnObject() };
+		helper.characters = new[] { DanObject(), AnnObject() };
 
 		Hud hud = HudObject();
 		helper.keyTracker = hud.GetComponentInChildren<HudItemTracker>();

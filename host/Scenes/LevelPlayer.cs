@@ -5,10 +5,32 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>A character's object, inactive until GameManager enables the chosen one. Dan's script is not in the build yet, so his holds nothing.</summary>
+	/// <summary>A character's object, inactive until GameManager enables the chosen one.</summary>
 	static GameObject CharacterObject(string name)
 	{
 		return Inactive(Obj(name));
+	}
+
+	/// <summary>Dan: the player's parts, and his hang sensor, his hang collider and the dynamite he throws.</summary>
+	static GameObject DanObject()
+	{
+		GameObject go = CharacterObject("Dan");
+		Add<Rigidbody>(go, r => r.freezeRotation = true);
+		Add<Dan>(go, dan => {
+			PlayerParts(dan);
+			dan.sensorHang = SensorObject(go, "Sensor Hang", new Vector3(0, 0.45f, 0), new Vector3(0, 90, 0), 0.4f);
+			dan.colliderHang = HangCollider(dan);
+			dan.dynamitePrefab = DynamitePrefab();
+		});
+		return go;
+	}
+
+	/// <summary>The stick of dynamite: a small body that a fuse blows up with the blocks round it.</summary>
+	static Dynamite DynamitePrefab()
+	{
+		GameObject go = Engine.Asset(Obj("Dynamite"));
+		Add<Rigidbody>(go);
+		return Add<Dynamite>(go, d => { d.collider = Add<BoxCollider>(go, c => c.size = Vector3.one * 0.2f); d.radius = 1.2f; });
 	}
 
 	/// <summary>Ann: the player's parts, and her hang sensor, her two axe sensors (updated by her when she swings) and her hang collider.</summary>
@@ -22,12 +44,21 @@ public static partial class Scenes
 			ann.sensorAxe = SensorObject(go, "Sensor Axe", Vector3.zero, new Vector3(0, 90, 0), 0.8f);
 			ann.sensorAxe2 = SensorObject(go, "Sensor Axe 2", Vector3.zero, new Vector3(45, 90, 0), 1.2f);
 			ann.sensorAxe.enabled = ann.sensorAxe2.enabled = false;
-			GameObject hang = Obj("Hang Collider", go.transform, new Vector3(0.2f, 0.3f, 0));
-			hang.tag = "Player";
-			ann.colliderHang = Add<BoxCollider>(hang, c => c.size = new Vector3(0.2f, 0.2f, 0.2f));
-			ann.disableRecObjectsList = new[] { hang };
+			ann.colliderHang = HangCollider(ann);
 		});
 		return go;
+	}
+
+	/// <summary>
+	/// The hand that holds a ledge: a box ahead of the body at shoulder height, reaching over the ledge from
+	/// where the front sensor stops the body; off until the character grabs.
+	/// </summary>
+	static Collider HangCollider(Player player)
+	{
+		GameObject hang = Obj("Hang Collider", player.transform, new Vector3(0.35f, 0.3f, 0));
+		hang.tag = "Player";
+		player.disableRecObjectsList = new[] { hang };
+		return Add<BoxCollider>(hang, c => c.size = new Vector3(0.3f, 0.2f, 0.2f));
 	}
 
 	/// <summary>

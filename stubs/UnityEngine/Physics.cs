@@ -131,7 +131,7 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity;
 		public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
 		public float mass = 1, drag, angularDrag = 0.05f, sleepVelocity = 0.14f, sleepAngularVelocity = 0.14f;
-		[NoCopy] internal Vector3? moveTo;
+		[NoCopy] internal Vector3? moveTo, lastStep;
 		[NoCopy] bool _sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -218,14 +218,25 @@ namespace UnityEngine
 					body.moveTo = null;
 					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
 				}
-				if (body.isKinematic || body.IsSleeping()) continue;
+				if (body.isKinematic || body.IsSleeping()) {
+					body.lastStep = body.position;
+					continue;
+				}
 				if (body.useGravity) body.velocity += gravity * dt;
 				if (body.drag > 0) body.velocity *= Mathf.Clamp01(1 - body.drag * dt);
 				Collider[] own = body.Colliders.Where(c => !c.isTrigger && c.Solid).ToArray();
 				Vector3 velocity = body.velocity;
-				for (int axis = 0; axis < 3; axis++) {
+				// A body put elsewhere by its transform since the last step goes there as if it moved, so it stops
+				// at what is solid on the way, as the engine pushes a body back out of what it was put into.
+				Vector3 moved = body.lastStep.HasValue ? body.position - body.lastStep.Value : Vector3.zero;
+				if (moved != Vector3.zero) {
+					body.position = body.lastStep.Value;
+					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
+				}
+				for (int pass = 0; pass < 6; pass++) {
+					int axis = pass % 3;
 					int a = axis == 0 ? 1 : axis == 1 ? 0 : 2;
-					float delta = velocity[a] * dt;
+					float delta = pass < 3 ? moved[a] : velocity[a] * dt;
 					if (delta == 0) continue;
 					foreach (Collider mine in own) {
 						Bounds box = boxes[mine];
@@ -236,7 +247,7 @@ namespace UnityEngine
 							float gap = delta > 0 ? wall.min[a] - box.max[a] : wall.max[a] - box.min[a];
 							if (delta > 0 ? gap < -Skin || gap >= delta : gap > Skin || gap <= delta) continue;
 							delta = Math.Abs(gap) < Skin ? 0 : gap;
-							velocity[a] = 0;
+							if (pass >= 3) velocity[a] = 0;
 							long pair = Pair(mine, other);
 							contacts.Add(pair);
 							if (!_contacts.Contains(pair)) {
@@ -251,6 +262,7 @@ namespace UnityEngine
 					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
 				}
 				body.velocity = velocity;
+				body.lastStep = body.position;
 				if (body.velocity.magnitude < body.sleepVelocity && body.sleepVelocity > 0 && contacts.Count > 0) body.velocity = Vector3.zero;
 			}
 			_contacts = contacts;
