@@ -361,7 +361,8 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		       checkPos.column > 0 &&
 		       checkPos.column < Grid.size &&
 		       Grid.main.GetBlock(checkPos) != null);
-		if (checkPos.row == _pos.row && checkPos.column == _pos.column)
+		// No room: the row is full to its end, or the cell where the steps stopped is taken.
+		if (checkPos.column < 0 || checkPos.column >= Grid.size || Grid.main.GetBlock(checkPos) != null)
 		{
 			yield break;
 		}

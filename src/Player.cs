@@ -842,7 +842,6 @@ public abstract class Player : MonoBehaviour
 		AudioSource.PlayClipAtPoint(sounds.GetSound("deathFall"), transform.position);
 		// Collisions are turned off so the falling body is not stopped by the tower.
 		rigidbody.detectCollisions = false;
-		GameManager.main.GameOver();
 
 		float endTime = Time.time + 1f;
 		while (Time.time < endTime)

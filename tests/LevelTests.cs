@@ -7,15 +7,14 @@ using Xunit;
 
 public class LevelTests
 {
-	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann, with a set seed and first door.</summary>
-	static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3)
+	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann unless told, with a set seed and first door.</summary>
+	internal static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3, Character character = Character.Ann)
 	{
 		Game.Menu();
 		Game.NewProfile(1, "Alice");
-		// The pools of a level that a test left without unloading it are forgotten, as unloading does.
-		((IDictionary)typeof(ObjectPool).GetField("_Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		ForgetPools();
 		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4 };
-		GameData.character = Character.Ann;
+		GameData.character = character;
 		GameData.difficultyFactor = 0.5f;
 		GameData.gemLevel = gemLevel;
 		GameData.randomSeed = seed;
@@ -27,7 +26,13 @@ public class LevelTests
 		Game.Type("wait " + wait);
 	}
 
-	static List<string> Log()
+	/// <summary>The pools of a level that a test left without unloading it are forgotten, as unloading does.</summary>
+	internal static void ForgetPools()
+	{
+		((IDictionary)typeof(ObjectPool).GetField("_Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
+
+	internal static List<string> Log()
 	{
 		var lines = new List<string>();
 		Debug.logged += (type, message) => lines.Add(message);
@@ -199,7 +204,7 @@ public class LevelTests
 		Assert.Equal(935, GameData.lastScore);
 		GameData.difficultyFactor = 2;
 		GameData.lastScore = 1000;
-		((IDictionary)typeof(ObjectPool).GetField("_Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		ForgetPools();
 		Engine.LoadScene("aztec level");
 		Assert.Equal(750, GameManager.main.score);
 	}
@@ -247,7 +252,7 @@ public class LevelTests
 	}
 
 	/// <summary>Grid positions compared to a tenth.</summary>
-	class Near : IEqualityComparer<Vector2>
+	internal class Near : IEqualityComparer<Vector2>
 	{
 		public bool Equals(Vector2 a, Vector2 b) { return Mathf.Abs(a.x - b.x) < 0.3f && Mathf.Abs(a.y - b.y) < 0.3f; }
 		public int GetHashCode(Vector2 v) { return 0; }
