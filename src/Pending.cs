@@ -5,10 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Tentacle : MonoBehaviour { public int intermediateSide; }
-public class GargoyleShooter : MonoBehaviour { public bool left, right; }
-public class Projectile : MonoBehaviour { public Collider ignoreCollider; }
-
 public class HintEnergy : Hint {}
 public class HintScore : Hint {}
 public class HintDepth : Hint {}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A tentacle trap: the player it catches is held in its frame, turned by the side round the tower that
+/// it stands on (0..7 as Player.intermediateSide counts them).
+/// </summary>
+public class Tentacle : MonoBehaviour
+{
+	public int intermediateSide;
+}
