@@ -364,7 +364,6 @@ internal class Dan : Player
 			animation.StartOverrideAnimation(CharacterAnimations.AxeHit,0.75f);
 			yield break;
 		}
-		strength = 0;
 			
 		
 		Position startPos = gridPosition+new Position(0,0);
@@ -400,6 +399,7 @@ internal class Dan : Player
 				// Force scales with strength: strength 1.3 gives a sideways speed of 19.5 and
 				// upward 2.6.
 				Vector3 velocity = GameManager.ApplySide(new Vector3(strength*15,strength*2,0),-side);
+				strength = 0;
 				dynBlock.rigidbody.AddForce(velocity,ForceMode.VelocityChange);
 				
 				AchievementHelper.SpinBlock(GameManager.ApplySide(normalizedPosition,side),AchievementHelper.Direction.Right);
@@ -430,6 +430,7 @@ internal class Dan : Player
 		else
 		{
 			//block on top us
+			strength = 0;
 			Position pushPos = gridPosition+new Position(-2,0);
 			Block push = Grid.main.GetBlock(pushPos) as Block;
 			
