@@ -85,4 +85,18 @@ public class HudTests
 		Game.Type("wait 1");
 		Assert.Contains("This bar shows your energy.", Help());
 	}
+
+	[Fact]
+	public void LevelOnesTutorialAsDanGoesOnAsHeMovesJumpsJumpsTwiceAndPushes()
+	{
+		LevelTests.Level(15, character: Character.Dan, wait: 7);
+		Assert.Contains("Use the arrow keys", Help());
+		foreach (var (keys, next) in new[] { ("hold RightArrow|wait 0.3|release RightArrow|wait 1.5", "Press [UP] or [SPACE] to jump."),
+			("key Space|wait 2", "Make a double jump"), ("key Space|wait 0.2|key Space|wait 2", "Unobstructed blocks can be pushed"),
+			("hold LeftArrow|wait 0.5|release LeftArrow|wait 0.5|hold LeftArrow|key LeftControl|release LeftArrow|wait 2", "You can push blocks in any direction"),
+			("wait 8", "Press [ENTER] to pick up the map") }) {
+			Game.Type(keys.Split('|'));
+			Assert.Contains(next, Help());
+		}
+	}
 }
