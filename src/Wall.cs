@@ -121,7 +121,7 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 
 		if (_pos.column % 8 == 6)
 		{
-			row.walls[Grid.Wrap(_pos.column + 2, Grid.main.width)] = this;
+			row.walls[Grid.Wrap((_pos.column + 2) % Grid.main.width, Grid.main.width)] = this;
 		}
 		
 		Registered();
