@@ -213,10 +213,13 @@ namespace UnityEngine
 			var boxes = all.ToDictionary(c => c, c => c.bounds);
 			var contacts = new HashSet<long>();
 			foreach (Rigidbody body in all.Select(c => c.attachedRigidbody).Where(b => b != null).Distinct().ToList()) {
+				Collider[] colliders = body.Colliders;
+				// The body's boxes follow it when it is put elsewhere.
+				void Rebox() { foreach (Collider c in colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds; }
 				if (body.moveTo.HasValue) {
 					body.position = body.moveTo.Value;
 					body.moveTo = null;
-					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
+					Rebox();
 				}
 				if (body.isKinematic || body.IsSleeping()) {
 					body.lastStep = body.position;
@@ -224,14 +227,14 @@ namespace UnityEngine
 				}
 				if (body.useGravity) body.velocity += gravity * dt;
 				if (body.drag > 0) body.velocity *= Mathf.Clamp01(1 - body.drag * dt);
-				Collider[] own = body.Colliders.Where(c => !c.isTrigger && c.Solid).ToArray();
+				Collider[] own = colliders.Where(c => !c.isTrigger && c.Solid).ToArray();
 				Vector3 velocity = body.velocity;
 				// A body put elsewhere by its transform since the last step goes there as if it moved, so it stops
 				// at what is solid on the way, as the engine pushes a body back out of what it was put into.
 				Vector3 moved = body.lastStep.HasValue ? body.position - body.lastStep.Value : Vector3.zero;
 				if (moved != Vector3.zero) {
 					body.position = body.lastStep.Value;
-					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
+					Rebox();
 				}
 				for (int pass = 0; pass < 6; pass++) {
 					int axis = pass % 3;
@@ -259,7 +262,7 @@ namespace UnityEngine
 					Vector3 step = Vector3.zero;
 					step[a] = delta;
 					body.position += step;
-					foreach (Collider c in body.Colliders) if (boxes.ContainsKey(c)) boxes[c] = c.bounds;
+					Rebox();
 				}
 				body.velocity = velocity;
 				body.lastStep = body.position;
