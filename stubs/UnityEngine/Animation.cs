@@ -241,7 +241,7 @@ namespace UnityEngine
 				e.animationState = state;
 				bool received = false;
 				foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>()) {
-					MethodInfo m = mb.GetType().GetMethod(e.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					MethodInfo m = Engine.Method(mb.GetType(), e.functionName);
 					if (m == null) continue;
 					received = true;
 					ParameterInfo[] p = m.GetParameters();

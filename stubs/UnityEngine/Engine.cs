@@ -165,7 +165,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		static MethodInfo Method(Type type, string name)
+		internal static MethodInfo Method(Type type, string name)
 		{
 			var key = (type, name);
 			lock (_methods) {
