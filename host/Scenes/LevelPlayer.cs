@@ -144,9 +144,9 @@ public static partial class Scenes
 
 	static GameObject Text(string name, Transform parent, float x, float y, string text = "")
 	{
-		GameObject go = Obj(name, parent, new Vector3(x, y, 0));
-		Add<GUIText>(go, t => t.text = text);
-		return go;
+		GUIText gui = Gui(name, parent, x, y);
+		gui.text = text;
+		return gui.gameObject;
 	}
 
 	static GameObject Image(string name, Transform parent, float x, float y)
