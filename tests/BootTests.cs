@@ -15,6 +15,7 @@ public class BootTests
 		Assert.Equal("intro", Application.loadedLevelName);
 		Game.Type("wait 2");
 		Assert.Equal(AppSettings.ScreenMenu, Application.loadedLevelName);
+		Assert.Contains("Version: 1.03", Game.Type("show"));
 		Game.Type("quit");
 		Assert.True(Engine.quit);
 	}

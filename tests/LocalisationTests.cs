@@ -45,19 +45,22 @@ public class LocalisationTests
 			Assert.Equal("Klicke auf 'Tempel betreten'.", new HintStart().text);
 			Assert.Equal("Please wait...", new HintPleaseWait().text);
 
-			var logo = new GameObject("Logo");
-			Texture blank = logo.AddComponent<GUITexture>().texture = new Texture2D(1, 1) { name = "logo" };
-			logo.AddComponent<GuiTextureLocalizer>();
+			// A won level's victory sign (L keeps its first language) shows the German picture.
+			LevelTests.Level(4);
+			GUITexture sign = Hud.main.victoryObjects[0].guiTexture;
+			Texture blank = sign.texture;
+			Hud.main.Victory();
 			Game.Type("wait 0.1");
-			Assert.NotSame(blank, logo.guiTexture.texture);
-			Assert.Equal("logo", logo.guiTexture.texture.name);
+			Assert.True(sign.gameObject.active);
+			Assert.NotSame(blank, sign.texture);
+			Assert.Equal("Victory", sign.texture.name);
 
 			L.Save();
 			string saved = File.ReadAllText(Path.Combine(dir, "German", "text.xml"));
 			Assert.Contains("<English>Please wait...</English>", saved);
 			Assert.Contains("Tempel betreten", saved);
 		}, ("German/text.xml", "\uFEFF<Localization>" + Item("tutorial menu", Start, "Klicke auf 'Tempel betreten'.") + "</Localization>"),
-		   ("German/logo.png", ""));
+		   ("German/Victory.png", ""));
 	}
 
 	[Fact]

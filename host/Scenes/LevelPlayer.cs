@@ -110,7 +110,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The HUD: score, depth and multiplier as text; the multiplier meter, strength, depth marker and key as
-	/// images; the pause menu (hidden) with its sliders and buttons; the victory sign (hidden) and sound.
+	/// images; the pause menu (hidden) with its sliders and buttons; the victory sign (hidden; its picture in the
+	/// chosen language) and sound.
 	/// </summary>
 	static Hud HudObject()
 	{
@@ -137,7 +138,9 @@ public static partial class Scenes
 			h.buttonContinue = Button("Continue", 0.3f);
 			h.buttonExit = Button("Exit", 0.2f);
 			h.menu = menu;
-			h.victoryObjects = new[] { Inactive(Image("Victory", go.transform, 0.5f, 0.5f).gameObject) };
+			GameObject victory = Image("Victory", go.transform, 0.5f, 0.5f);
+			Add<GuiTextureLocalizer>(victory);
+			h.victoryObjects = new[] { Inactive(victory) };
 			h.victorySound = Add<AudioSource>(go, a => a.clip = Sound("victory", 3f));
 		});
 	}

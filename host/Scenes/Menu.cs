@@ -1,6 +1,6 @@
 // The start's set-up of the menu scene: the overview with its camera, sub-menus, hint box, tutorial, sounds,
-// sparkles and quit button. The profiles and options are in MenuOptions.cs, the map, journal and
-// characters in MenuJournal.cs, the treasure pile of a finished level in MenuTreasurePile.cs.
+// sparkles, quit button and the game's version. The profiles and options are in MenuOptions.cs, the map,
+// journal and characters in MenuJournal.cs, the treasure pile of a finished level in MenuTreasurePile.cs.
 using UnityEngine;
 
 public static partial class Scenes
@@ -50,6 +50,8 @@ public static partial class Scenes
 		// The camera holds every sub-menu's pose.
 		foreach (SubMenu menu in Object.FindObjectsOfType(typeof(SubMenu)))
 			if (cameraAnimation[menu.animationClip.name] == null) cameraAnimation.AddClip(menu.animationClip, menu.animationClip.name);
+
+		Add<Version>(Gui("Version", null, 0.95f, 0.02f).gameObject);
 
 		var help = Obj("Help text");
 		Add<HelperTextMenu>(help, h => {
