@@ -20,7 +20,6 @@ namespace UnityEngine
 		internal readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
 		public float length { get; private set; }
 		public WrapMode wrapMode;
-		public float frameRate = 30;
 
 		public AnimationClip() {}
 
@@ -60,9 +59,6 @@ namespace UnityEngine
 
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
-
-		public void AddMixingTransform(Transform mix) {}
-		public void AddMixingTransform(Transform mix, bool recursive) {}
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -70,7 +66,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 		[NoCopy] List<AnimationState> _states = new List<AnimationState>();
 		[NoCopy] bool _autoPlayed;
 
@@ -80,7 +75,6 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public IEnumerator GetEnumerator() { return _states.ToList().GetEnumerator(); }
-		public int GetClipCount() { return _states.Count(s => !s.queued); }
 		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -91,8 +85,6 @@ namespace UnityEngine
 			state.wrapMode = clip.wrapMode;
 			if (this.clip == null) this.clip = clip;
 		}
-
-		public void RemoveClip(string name) { _states.RemoveAll(s => s.name == name); }
 
 		internal override void OnCloned(Component original, Func<Object, Object> remap)
 		{

@@ -25,7 +25,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, minVolume, maxVolume = 1;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
+		public bool loop, mute, ignoreListenerVolume;
 		[NoCopy] float _startedAt = -1;
 
 		public bool isPlaying
@@ -39,8 +39,6 @@ namespace UnityEngine
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { _startedAt = -1; }
 		public void Pause() { _startedAt = -1; }
-		public void PlayOneShot(AudioClip clip) {}
-		public void PlayOneShot(AudioClip clip, float volumeScale) {}
 
 		/// <summary>Plays a clip at a place: an object that lives as long as the clip, as the engine makes one.</summary>
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1); }

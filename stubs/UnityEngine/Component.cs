@@ -88,7 +88,5 @@ namespace UnityEngine
 			yield return new WaitForSeconds(time);
 			Engine.Call(this, methodName, null);
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

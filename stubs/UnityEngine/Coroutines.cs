@@ -14,7 +14,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForFixedUpdate : YieldInstruction {}
-	public sealed class WaitForEndOfFrame : YieldInstruction {}
 
 	public sealed class Coroutine : YieldInstruction
 	{

@@ -25,8 +25,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void DrawLine(Vector3 start, Vector3 end) {}
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) {}
-		public static void DrawRay(Vector3 start, Vector3 dir) {}
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) {}
 		public static void Break() {}
 	}
 }

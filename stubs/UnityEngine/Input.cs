@@ -123,7 +123,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 		public static bool GetButton(string button) { return _buttonsHeld.Contains(button) || Keyed(button, _held); }
 		public static bool GetButtonDown(string button) { return _buttonsDown.Contains(button) || Keyed(button, _down); }
 		public static bool GetButtonUp(string button) { return _buttonsUp.Contains(button) || Keyed(button, _up); }
@@ -136,7 +135,6 @@ namespace UnityEngine
 		public static float GetAxisRaw(string axis) { return GetAxis(axis); }
 		public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
 		public static bool anyKey { get { return _held.Count > 0 || _buttonsHeld.Count > 0 || inputString.Length > 0; } }
 		public static bool anyKeyDown { get { return _down.Count > 0 || _buttonsDown.Count > 0 || inputString.Length > 0; } }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags;
 
 		public int GetInstanceID() { return _id; }
 		public override int GetHashCode() { return _id; }
@@ -61,12 +60,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type) { return FindObjectsOfType(type); }
 

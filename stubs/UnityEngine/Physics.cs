@@ -124,8 +124,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider {}
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
@@ -158,7 +156,6 @@ namespace UnityEngine
 
 		public void MovePosition(Vector3 target) { moveTo = target; }
 		public void WakeUp() { _sleeping = false; }
-		public void Sleep() { _sleeping = true; velocity = Vector3.zero; }
 		public bool IsSleeping() { return _sleeping; }
 
 		internal Collider[] Colliders { get { return gameObject.GetComponentsInChildren<Collider>().Where(c => c.attachedRigidbody == this).ToArray(); } }

@@ -57,8 +57,6 @@ namespace UnityEngine
 	{
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
 		public static bool fog;
-		public static Color fogColor = Color.grey;
-		public static float fogDensity = 0.01f;
 	}
 
 	public class Texture : Object
@@ -92,15 +90,11 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { _properties["_MainTex_Offset"] = value; } }
-		public Vector2 mainTextureScale { get { return Get("_MainTex_Scale", Vector2.one); } set { _properties["_MainTex_Scale"] = value; } }
 
 		T Get<T>(string name, T otherwise) { return _properties.TryGetValue(name, out object v) && v is T t ? t : otherwise; }
 		public bool HasProperty(string name) { return _properties.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetColor(string name, Color color) { _properties[name] = color; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetFloat(string name, float value) { _properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTextureOffset(string name, Vector2 offset) { _properties[name + "_Offset"] = offset; }
 		public void SetTexture(string name, Texture texture) { _properties[name] = texture; }
@@ -109,7 +103,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true, receiveShadows = true;
+		public bool receiveShadows = true;
 		[NoCopy] Material[] _own;
 		public Material[] sharedMaterials = new Material[0];
 
@@ -138,13 +132,10 @@ namespace UnityEngine
 			set { materials = new[] { value }; }
 		}
 
-		public bool isVisible { get { return enabled && gameObject.active; } }
-
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class MeshRenderer : Renderer {}
-	public class SkinnedMeshRenderer : Renderer {}
 
 	public class Mesh : Object
 	{
@@ -175,9 +166,6 @@ namespace UnityEngine
 
 		public void SetTriangleStrip(int[] triangles, int submesh) { SetTriangles(triangles, submesh); }
 		public void Clear() { vertices = normals = new Vector3[0]; tangents = new Vector4[0]; uv = uv1 = uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; _subMeshes.Clear(); }
-		public void RecalculateBounds() {}
-		public void RecalculateNormals() {}
-		public void Optimize() {}
 	}
 
 	public class MeshFilter : Component
@@ -236,7 +224,6 @@ namespace UnityEngine
 	public class GUIElement : Behaviour
 	{
 		public Rect GetScreenRect() { return new Rect(transform.position.x * Screen.width, transform.position.y * Screen.height, 0, 0); }
-		public bool HitTest(Vector3 screenPosition) { return false; }
 	}
 
 	/// <summary>The camera's layer of GUI elements: finds the element that a screen point falls on.</summary>
@@ -245,13 +232,10 @@ namespace UnityEngine
 		public GUIElement HitTest(Vector3 screenPosition) { return Input.hovered != null ? Input.hovered.GetComponent<GUIElement>() : null; }
 	}
 
-	public class Font : Object {}
-
 	public class GUIText : GUIElement
 	{
 		public string text = "";
 		public Material material = new Material();
-		public Font font;
 		public Vector2 pixelOffset;
 		public float lineSpacing = 1;
 	}
@@ -266,8 +250,7 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Font font;
-		public float characterSize = 1, lineSpacing = 1;
+		public float lineSpacing = 1;
 	}
 
 	public class ParticleEmitter : Component
@@ -281,6 +264,5 @@ namespace UnityEngine
 		public void ClearParticles() { particleCount = 0; }
 	}
 
-	public class ParticleAnimator : Component {}
 	public class ParticleRenderer : Renderer {}
 }
