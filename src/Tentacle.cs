@@ -7,4 +7,12 @@ using UnityEngine;
 public class Tentacle : MonoBehaviour
 {
 	public int intermediateSide;
+
+	/// <summary>
+	/// Takes the side of the wall that it grows from, a face of the tower (an even intermediate side).
+	/// </summary>
+	public void Start()
+	{
+		intermediateSide = Grid.GetSide(transform.parent.GetComponent<Wall>().position.column) * 2;
+	}
 }

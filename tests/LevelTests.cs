@@ -7,13 +7,13 @@ using Xunit;
 
 public class LevelTests
 {
-	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann unless told, with a set seed and first door.</summary>
-	internal static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3, Character character = Character.Ann)
+	/// <summary>Starts a level as the level choice does (GameData, then the theme's loader), as Ann unless told, with a set seed and first door, and the chances that its pools give.</summary>
+	internal static void Level(int seed, int doorRow = 6, int depth = 30, int number = 1, Theme theme = Theme.Aztec, bool key = false, int lastScore = 0, int gemLevel = 5, float wait = 3, Character character = Character.Ann, params LevelInfo.Pool[] pools)
 	{
 		Game.Menu();
 		Game.NewProfile(1, "Alice");
 		ForgetPools();
-		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4 };
+		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4, pools = pools };
 		GameData.character = character;
 		GameData.difficultyFactor = 0.5f;
 		GameData.gemLevel = gemLevel;
@@ -30,6 +30,12 @@ public class LevelTests
 	internal static void ForgetPools()
 	{
 		((IDictionary)typeof(ObjectPool).GetField("_Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
+
+	/// <summary>A pool of the level's info giving the named prefabs a chance, the difficulty weighing fully on them.</summary>
+	static LevelInfo.Pool Pool(string name, float chance, params string[] items)
+	{
+		return new LevelInfo.Pool { name = name, items = items.Select(i => new LevelInfo.PoolItem { name = i, chance = chance, modifier = 1 }).ToArray() };
 	}
 
 	internal static List<string> Log()
@@ -70,7 +76,8 @@ public class LevelTests
 	[Fact]
 	public void GemsAndGoldScoreTimesTheMultiplierThatATrapRaised()
 	{
-		Level(19, doorRow: 10);
+		// A level without the tentacles, gargoyles and water of the others.
+		Level(19, doorRow: 10, pools: new[] { Pool("Walls", 0, "Tentacle Wall", "Gargoyle Wall"), Pool("Blocks", 0, "Water Block") });
 		// A step towards the spike wall on the left sets it off, not close enough to be hit.
 		Game.Type("hold Horizontal -0.2", "wait 0.2", "release Horizontal", "wait 0.3");
 		Assert.Equal(2, GameManager.main.multiplier);
@@ -91,7 +98,7 @@ public class LevelTests
 	[Fact]
 	public void ATrapKillsAndThePlayerStartsAgainAtTheSavePoint()
 	{
-		Level(19, doorRow: 10);
+		Level(30, doorRow: 10);
 		List<string> log = Log();
 		Game.Type("hold Horizontal -1", "wait 0.5", "release Horizontal", "wait 1");
 		Assert.Contains("Death by Spikes", log);
@@ -103,6 +110,23 @@ public class LevelTests
 		Assert.Equal(new Vector2(3, 10), Player.main.gridPosition, new Near());
 	}
 
+	/// <summary>Where the level's pools hold nearly only one of these traps, the first one met kills with its own cause.</summary>
+	[Theory]
+	[InlineData("Walls", "Tentacle Wall", "Tentacle")]
+	[InlineData("Walls", "Gargoyle Wall", "Gargoyle")]
+	[InlineData("Blocks", "Water Block", "Drowning")]
+	public void TentaclesGargoylesAndWaterKillTheirOwnWay(string pool, string trap, string cause)
+	{
+		Level(4, pools: Pool(pool, 1000, trap));
+		List<string> log = Log();
+		Game.Type("hold Horizontal 1", "wait 0.5", "release Horizontal", "wait 1");
+		Assert.Contains("Death by " + cause, log);
+		Assert.Contains("Game Over", log);
+		Game.Type("wait 9");
+		Assert.False(Player.main.dead);
+		Assert.Equal(new Vector2(3, 6), Player.main.gridPosition, new Near());
+	}
+
 	[Fact]
 	public void AKeyOpensADoorThatLeadsToTheNextOneTheNewSavePoint()
 	{
@@ -112,11 +136,11 @@ public class LevelTests
 		GUITexture keyImage = Hud.main.transform.FindChild("Key").guiTexture;
 		Assert.True(keyImage.enabled);
 		Game.Type("button Open", "wait 1", "button Open", "wait 3");
-		Assert.Contains("traveling to (14, 12)", log);
+		Assert.Contains("traveling to (14, 10)", log);
 		Assert.False(GameData.gotKey);
 		Assert.False(keyImage.enabled);
-		Assert.Equal(new Position(14, 12), GameData.startingDoor);
-		Assert.Equal(new Vector2(12, 14), Player.main.gridPosition, new Near());
+		Assert.Equal(new Position(14, 10), GameData.startingDoor);
+		Assert.Equal(new Vector2(10, 14), Player.main.gridPosition, new Near());
 		Assert.Contains("Help Text: Save point reached.", Game.Type("show"));
 	}
 

@@ -15,6 +15,9 @@ public static partial class Scenes
 		Crumble(crumble.transform);
 		Block spikes = BlockParts<Block>(PoolItem(blocks, "Spike Block", 0.25f, 1));
 		TrapParts<Trap>(spikes.transform, "spikes", new Vector3(0, 1, 0), 0.6f, DeathCause.Spikes);
+		Block water = BlockParts<Block>(PoolItem(blocks, "Water Block", 0.25f, 1));
+		Trap drown = TrapParts<Trap>(water.transform, "water", new Vector3(0, 1, 0), 0.6f, DeathCause.Drowning);
+		drown.linkedKillTrigger.reference = drown.gameObject;
 		BlockParts<TreasureSpace>(PoolItem(blocks, "Treasure Space", 2, -0.5f)).treasureChestPrefab = Chest(effect);
 
 		BlockParts<Block>(PoolItem(Pool("LevelBlocks", Clip("block_appear", 0.5f)), "Block", 1, 0));
@@ -23,6 +26,10 @@ public static partial class Scenes
 		WallParts<Wall>(PoolItem(walls, "Wall", 10, 0));
 		Wall spikeWall = WallParts<Wall>(PoolItem(walls, "Spike Wall", 0.25f, 1));
 		TrapParts<Trap>(spikeWall.transform, "wall spikes", new Vector3(0, 0, -1), 1f, DeathCause.Spikes);
+		Wall tentacleWall = WallParts<Wall>(PoolItem(walls, "Tentacle Wall", 0.25f, 1));
+		Trap tentacle = TrapParts<Trap>(tentacleWall.transform, "tentacle", new Vector3(0, 0, -1), 1f, DeathCause.Tentacle);
+		tentacle.linkedKillTrigger.reference = Add<Tentacle>(tentacle.gameObject).gameObject;
+		Gargoyle(WallParts<Wall>(PoolItem(walls, "Gargoyle Wall", 0.25f, 1)));
 		Wall dispenser = WallParts<Wall>(PoolItem(walls, "Dispenser", 0.5f, 0));
 		TrapParts<WallDispenser>(dispenser.transform, "dispense", new Vector3(0, 0, -1), 1f, null).spawnTargetTreasure = dispenser.spawnTarget;
 
@@ -91,14 +98,14 @@ public static partial class Scenes
 	/// A trap on a block or wall: it idles until the player comes within reach of the trigger, then plays its
 	/// clip and idles again; while the clip plays, its kill trigger (if it has a cause of death) kills in the
 	/// middle of that place, so a player who turns back in time from a wider reach lives, and the multiplier
-	/// meter rises by one and a half.
+	/// meter rises by one and a half. The clip calls the given methods of the trap's object at their times.
 	/// </summary>
-	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, float reach, DeathCause? cause) where T : Trap
+	static T TrapParts<T>(Transform host, string name, Vector3 triggerAt, float reach, DeathCause? cause, params (float time, string function)[] events) where T : Trap
 	{
 		GameObject go = Obj(name, host);
 		AnimationClip idle = Clip(name + " idle", 1f);
 		idle.wrapMode = WrapMode.Loop;
-		AnimationClip fire = Clip(name, 0.6f);
+		AnimationClip fire = Clip(name, 0.6f, events);
 		fire.AddEvent(new AnimationEvent { time = 0.6f, functionName = "PlayAnimation", objectReferenceParameter = idle });
 		Anim(go, true, idle, fire);
 		Add<AnimationFunction>(go);
@@ -111,6 +118,29 @@ public static partial class Scenes
 		T trap = Add<T>(go, t => { t.idleAnimation = idle; t.linkedKillTrigger = killTrigger; t.scoreMultiplier = 1.5f; });
 		Add<TrapTrigger>(Obj("Trap Trigger", go.transform, triggerAt), t => { t.target = trap; t.animationClip = fire; t.type = Trigger.TriggerType.Sphere; t.distance = reach; });
 		return trap;
+	}
+
+	/// <summary>
+	/// A gargoyle on a wall, a trap that kills by its shot: its clip shoots to the left along the row from the
+	/// place in front of the wall; the shot (a prefab of each gargoyle, so its kill trigger holds the player
+	/// at the gargoyle that fired it) passes the gargoyle's own box and is gone after two seconds.
+	/// </summary>
+	static void Gargoyle(Wall wall)
+	{
+		GameObject go = TrapParts<Trap>(wall.transform, "gargoyle", new Vector3(0, 0, -1), 1f, null, (0.1f, "Shoot")).gameObject;
+		Add<GargoyleShooter>(go, g => g.left = true);
+		GameObject shot = Engine.Asset(Obj("Shot", go.transform));
+		Add<BoxCollider>(shot, c => { c.isTrigger = true; c.size = Vector3.one * 0.3f; });
+		Add<Projectile>(shot);
+		Add<KillTrigger>(shot, k => { k.activatorTag = "Player"; k.cause = DeathCause.Gargoyle; k.reference = go; k.enabled = 1; });
+		Anim(shot, true, Clip("shot", 2f, (2f, "Destroy")));
+		Add<DestroyFunction>(shot);
+		Add<ShootFunction>(go, s => {
+			s.spawnTarget = wall.spawnTarget;
+			s.speed = new Vector3(-4, 0, 0);
+			s.shotPrefab = Add<Rigidbody>(shot, r => r.useGravity = false);
+			s.ignoreCollider = Add<BoxCollider>(go);
+		});
 	}
 
 	/// <summary>A crumble trap on a block: stepped on, it shakes, and crashes at the clip's end unless a block holds it up.</summary>

@@ -114,6 +114,8 @@ namespace UnityEngine
 			go.tag = source.tag;
 			go.layer = source.layer;
 			go.activeSelf = source.activeSelf;
+			// A prefab held inside the copied one stays a prefab in the copy, its references into the copy pointing at it.
+			go.isAsset = parent != null && source.isAsset;
 			if (parent != null) go.transform.SetParentRaw(parent);
 			map[source.transform] = go.transform;
 			pairs.Add(new KeyValuePair<Component, Component>(source.transform, go.transform));
