@@ -13,7 +13,7 @@ public class LevelTests
 		Game.Menu();
 		Game.NewProfile(1, "Alice");
 		ForgetPools();
-		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4, pools = pools };
+		GameData.info = new LevelInfo { levelNumber = number, theme = theme, depth = depth, doorFrequencyMin = 4, doorFrequencyMax = 4, pools = pools, noEndCrumbling = true };
 		GameData.character = character;
 		GameData.difficultyFactor = 0.5f;
 		GameData.gemLevel = gemLevel;

@@ -147,8 +147,6 @@ namespace UnityEngine
 			return Engine.SceneObjects().FirstOrDefault(g => g.active && g.name == name);
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag) { return Engine.SceneObjects().FirstOrDefault(g => g.active && g.tag == tag); }
-
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }

@@ -103,7 +103,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool receiveShadows = true;
 		[NoCopy] Material[] _own;
 		public Material[] sharedMaterials = new Material[0];
 
