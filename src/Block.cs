@@ -350,7 +350,8 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 	IEnumerator TryShoveSequence(int x, int y)
 	{
 		// Steps in (x, y) until it finds a cell that is empty or off the grid. The loop stops when
-		// the row or column reaches 0, which counts as out of range.
+		// the row or column reaches 0, which counts as out of range, or the row passes the level's
+		// last one.
 		Position checkPos = _pos;
 		do
 		{
@@ -358,11 +359,12 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 			checkPos.row += y;
 		}
 		while (checkPos.row > 0 &&
+		       checkPos.row <= GameData.info.depth &&
 		       checkPos.column > 0 &&
 		       checkPos.column < Grid.size &&
 		       Grid.main.GetBlock(checkPos) != null);
-		// No room: the row is full to its end, or the cell where the steps stopped is taken.
-		if (checkPos.column < 0 || checkPos.column >= Grid.size || Grid.main.GetBlock(checkPos) != null)
+		// No room: the line is full to its end, or the cell where the steps stopped is taken.
+		if (checkPos.row > GameData.info.depth || checkPos.column < 0 || checkPos.column >= Grid.size || Grid.main.GetBlock(checkPos) != null)
 		{
 			yield break;
 		}
@@ -449,7 +451,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		}
 		isMoving = false;
 		Grid.main.rows[_pos.row].blocks[_pos.column] = this;
-		_moveTarget = null;
+		_moveOrigin = _moveTarget = null;
 		isBusy = false;
 	}
 
@@ -481,6 +483,8 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		}
 		_moveTarget = checkPos;
 		yield return StartCoroutine(MoveToSequence(Grid.main.GetBlockPosition(checkPos)));
+		position = checkPos;
+		_hasMoved = true;
 	}
 
 	IEnumerator MoveToSequence(Vector3 target)

@@ -129,10 +129,8 @@ public class CharacterAnimation : MonoBehaviour
     {
         AnimationLayerItem item = GetItem(anim);
         OverrideAnimation(item, false);
-        AnimationLayerItem invokee = _animations[_lastAnimation];
-        // Length is taken from the current base animation's clip, not the override clip, minus the
-        // override's fade.
-        StartCoroutine(EndOverrideAnimation(invokee.clip.length - item.fadeLength));
+        // Lasts the override clip's length, minus its fade.
+        StartCoroutine(EndOverrideAnimation(item.clip.length - item.fadeLength));
     }
 
     /// <summary>

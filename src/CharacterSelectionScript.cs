@@ -51,7 +51,8 @@ public class CharacterSelectionScript : MenuClickableBase
         while (Time.time < time)
             yield return null;
 
-        objectToAnimate.CrossFade(idle.name);
+        // A character chosen meanwhile keeps its selected clip.
+        if (!_characterChosen) objectToAnimate.CrossFade(idle.name);
     }
 
     public void OnMouseExit()

@@ -12,9 +12,10 @@ public class DebugHelper : MonoBehaviour {
 		_gotoMenu = false;
 	}
 		
-	void Awake() 
+	void Start() 
 	{
-		// Only a scene loaded through another level keeps this object here.
+		// Only a scene loaded through another level keeps this object here; Start comes after
+		// OnLevelWasLoaded, which Awake precedes.
 		if ( _gotoMenu )
 			Application.LoadLevel("menu new");
 	}

@@ -31,7 +31,7 @@ public class DetectLeaks : MonoBehaviour {
 			
 			var rs = (Renderer[]) FindObjectsOfType(typeof(Renderer)); 
 			foreach (var r in rs) {
-				foreach (var m in r.materials) {
+				foreach (var m in r.sharedMaterials) {
 					// Renderers showing a default material are collected into leaks for
 					// inspection.
 					if ( m.name.StartsWith ("Default-Diffuse"))

@@ -28,14 +28,14 @@ public class Fade : MonoBehaviour
         // This moves 4*deltaTime of the remaining gap each frame, so alpha approaches its target
         // without ever reaching it. At 60 fps that is about 6.7% per frame.
         _renderer.material.color = Color.Lerp(_renderer.material.color, to, 4f*Time.deltaTime);
-        // The 0.05 cutoff lets the object switch off even though the lerp never hits zero exactly.
+        // The 0.05 cutoff lets the renderer switch off even though the lerp never hits zero exactly.
         if (_renderer.material.color.a <= 0.05)
         {
-            _renderer.gameObject.active = false;
+            _renderer.enabled = false;
         }
         else
         {
-            _renderer.gameObject.active = true;
+            _renderer.enabled = true;
         }
     }
 }

@@ -16,7 +16,7 @@ public class Fog : MonoBehaviour
 		Player.moved.Add(PlayerMoved);
 	}
 
-	public void Destroy()
+	public void OnDestroy()
 	{
 		Player.moved.Remove(PlayerMoved);
 	}

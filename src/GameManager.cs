@@ -318,7 +318,7 @@ public partial class GameManager : MonoBehaviour
             Debug.LogError("Altar! " + doorWall.position, doorWall);
         }
 
-        var openSuccess = doorInFront.OpenOverride();
+        var openSuccess = doorInFront && doorInFront.OpenOverride();
         if (!openSuccess)
             Debug.LogError("Couldn't open door.", doorInFront);
 
@@ -344,13 +344,13 @@ public partial class GameManager : MonoBehaviour
 
         // The door closes 1.5 seconds after the exit starts, and may turn back into a wall 0.25
         // seconds later.
-        doorInFront.Close();
+        if (doorInFront) doorInFront.Close();
 
         time = Time.time + .25f;
 
         while (Time.time < time) yield return null;
 
-        if (doorInFront.disappearAfterExit)
+        if (doorInFront && doorInFront.disappearAfterExit)
             doorInFront.wall.SpawnWall();
 
         yield break;

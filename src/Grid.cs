@@ -355,7 +355,7 @@ public partial class Grid : MonoBehaviour
         {
             foreach (var fog in row.fog)
             {
-                if (fog) fog.Destroy();
+                if (fog) Destroy(fog);
 
                 yield return null;
             }

@@ -74,6 +74,7 @@ public class Hud : MonoBehaviour
 			AudioListener.volume = targetEffectVolume * (Time.time - endTime + 1);
             yield return null;
         }
+		AudioListener.volume = targetEffectVolume;
 
         animation.Play("hud_appear");
         animation.PlayQueued("hud_idle");
@@ -362,9 +363,9 @@ public class Hud : MonoBehaviour
 		
 		while (Time.time < endTime)
 		{
-			// endTime - Time.time runs from 1 down to 0, fading both listener volume and music
-			// over one second.
-			AudioListener.volume = endTime - Time.time;
+			// endTime - Time.time runs from 1 down to 0, fading both listener volume, from the
+			// profile's effect volume, and music over one second.
+			AudioListener.volume = OptionsManager.GetCurrentProfile().volumeEffects * (endTime - Time.time);
 			ReferenceHelper<ThemeHelper>.main.music.volume = Mathf.Lerp(0, musicVolume, endTime - Time.time);
 			yield return null;
 		}

@@ -20,13 +20,14 @@ public class KillTrigger : MonoBehaviour
 		
 		if (other.tag == activatorTag)
 		{
-			enabled = 0f;
-			
-			// Only logs here; SendMessage below still throws when there is no rigidbody.
+			// A collider with no body to die leaves the trigger armed.
 			if (other.attachedRigidbody == null)
 			{
 				Debug.LogError(other.gameObject.name,other.gameObject);
+				return;
 			}
+			enabled = 0f;
+			
 			other.attachedRigidbody.SendMessage("Die",new DieArgs(cause, reference));
 		}
 	}
@@ -41,12 +42,13 @@ public class KillTrigger : MonoBehaviour
 		
 		if (other.tag == activatorTag)
 		{
-			enabled = 0f;
-			
 			if (other.attachedRigidbody == null)
 			{
 				Debug.LogError(other.gameObject.name,other.gameObject);
+				return;
 			}
+			enabled = 0f;
+			
 			other.attachedRigidbody.SendMessage("Die",new DieArgs(cause, reference));
 		}
 		else

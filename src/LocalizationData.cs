@@ -16,7 +16,7 @@ public class LocalizationData : XmlFileBase<LocalizationData>
     public void Initialize()
     {
         _data = new Dictionary<string, LData>();
-        foreach (LData item in xmlItems)
+        foreach (LData item in xmlItems ?? new LData[0])
 		{
 			// The key is the source text followed by the context, with carriage returns removed,
 			// so CRLF and LF files match.

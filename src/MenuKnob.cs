@@ -50,8 +50,8 @@ public class MenuKnob : MenuClickableBase {
 	
 	private void SetValue(float newPercent) {
 		Start();
-		// Percent maps onto the clip's time, e.g. 0.5 on a 2 s clip gives time 1.
-		_value = Mathf.Lerp(0f, _myState.length, newPercent);
+		// The value is the percent, from 0 to 1, as dragging sets it.
+		_value = newPercent;
 		_myState.time = _value;
 		_oldPercent = newPercent;
 	}
@@ -135,7 +135,7 @@ public class MenuKnob : MenuClickableBase {
 		}
 
 		if(snappingSteps > 1) {
-			StartCoroutine(SnapSequence());
+			StartCoroutine("SnapSequence");
 		}
 		
 		if(changeOnRelease) {

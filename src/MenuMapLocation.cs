@@ -228,9 +228,9 @@ public class MenuMapLocation : MenuClickableBase
 		MenuMapMiniature menuMapMiniature = menuMapMiniatureInstance.GetComponent<MenuMapMiniature>();
 		Transform menuMapMiniatureTransform = menuMapMiniature.transform;
 		menuMapMiniatureTransform.parent = transform;
-		// Set after parenting, this puts the miniature at the world origin, not at the location.
-		menuMapMiniatureTransform.position = Vector3.zero;
-		menuMapMiniatureTransform.rotation = Quaternion.identity;
+		// Set after parenting, this puts the miniature at the location.
+		menuMapMiniatureTransform.localPosition = Vector3.zero;
+		menuMapMiniatureTransform.localRotation = Quaternion.identity;
 		menuMapMiniature.location = this;
 		menuMapMiniature.gameObject.SetActiveRecursively(true);
 		menuMapMiniature.flag.SetActiveRecursively(completed);
@@ -249,7 +249,8 @@ public class MenuMapLocation : MenuClickableBase
 	{
 		// The highlight component is reused if present, so repeated calls after a medal change
 		// only refresh its content.
-		MenuMouseHighlight mouseHighlight = GetComponent<MenuMouseHighlight>() ?? (MenuMouseHighlight) gameObject.AddComponent(typeof (MenuMouseHighlight));
+		MenuMouseHighlight mouseHighlight = GetComponent<MenuMouseHighlight>();
+		if (!mouseHighlight) mouseHighlight = (MenuMouseHighlight) gameObject.AddComponent(typeof (MenuMouseHighlight));
 		mouseHighlight.highlightables = menuMapMiniature.GetComponentsInChildren<MeshRenderer>();
 		mouseHighlight.highlightablesEnable = new Renderer[0];
 		mouseHighlight.highlightGUIs = new GUITexture[0];

@@ -64,7 +64,8 @@ public class MenuMapTraveler : MonoBehaviour {
 			UpdateTransform(curve.Evaluate(1f + Time.time - stopTime));
 			yield return null;
 		}
-		// The final frame may stop short of percent 1, so the marker can end slightly before end.
+		// The last frame may stop short of percent 1, so the marker is put at the end.
+		UpdateTransform(1f);
 		ready = true;
 		if (nextMenu) { NextSubMenu(); }
 	} 
@@ -76,7 +77,7 @@ public class MenuMapTraveler : MonoBehaviour {
         // avoids a zero vector for LookRotation.
         var a = start; a.y = end.y;
 		var endRot = Quaternion.LookRotation(end - a + 0.001f * Vector3.forward, Vector3.up);
-		transform.rotation = Quaternion.Slerp(transform.rotation, endRot, 0.05f*Time.time);
+		transform.rotation = Quaternion.Slerp(transform.rotation, endRot, 0.05f);
 		transform.localPosition = GetNewPosition(percent);
 	}
 	

@@ -109,9 +109,8 @@ public class MenuMouseHighlight : MenuClickableBase
 	{
 		foreach (Renderer r in highlightables)
 		{
-			// Color takes 0–1 components, so these values go above 1 and are not clamped by the
-			// constructor.
-			r.material.SetColor("_OutlineColor", new Color(255, 215, 0));
+			// Gold, in the 0–1 components that Color takes.
+			r.material.SetColor("_OutlineColor", new Color(1f, 215f / 255f, 0f));
 		}
 		foreach (Renderer r in highlightablesEnable)
 		{

@@ -243,5 +243,6 @@ public class Openable : Interactable
         {
             Closed();
         }
+        _isBusy = false;
     }
 }

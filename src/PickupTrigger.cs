@@ -46,7 +46,7 @@ public class PickupTrigger : MonoBehaviour
         }
         else if(dist < distance*2)
         {
-            target.rigidbody.AddExplosionForce(-10f, posa, distance);
+            target.rigidbody.AddExplosionForce(-10f, posa, distance*2);
         }
     }
 }

@@ -249,7 +249,7 @@ public abstract class Player : MonoBehaviour
 			desiredSpeed += airAcceleration * movementX;
 		}
 		
-		Vector3 velocity = GameManager.ApplySide(rigidbody.velocity, side);
+		Vector3 velocity = GameManager.ApplySideIntermediate(rigidbody.velocity, intermediateSide);
 		float speed = velocity.x + desiredSpeed;
 		
 		// stop if in front of a collider
@@ -287,7 +287,7 @@ public abstract class Player : MonoBehaviour
 			foreach (RaycastHit hit in sensorFeet.obstacles)
 			{
 				if (!hit.rigidbody) continue;
-				Vector3 velocityObject = GameManager.ApplySide(hit.rigidbody.velocity, side);
+				Vector3 velocityObject = GameManager.ApplySideIntermediate(hit.rigidbody.velocity, intermediateSide);
 				// This averages over all obstacles, including those without a rigidbody. Line 259
 				// then divides by the count again and halves the result. For example, two
 				// platforms moving at 2 give objectSpeed 2, which adds 2 / 2 / 2 = 0.5.
@@ -712,7 +712,7 @@ public abstract class Player : MonoBehaviour
 			Debug.Log("traveling to " + pos);
 			// Slices are generated, one every two frames, until the target row plus 5 exists or
 			// the depth limit is reached.
-			while (Grid.main.rows.Count < pos.row + 5 && Grid.main.rows.Count < -GameData.info.depth - 1)
+			while (Grid.main.rows.Count < pos.row + 5 && Grid.main.rows.Count < GameData.info.depth + 1)
 			{
 				Grid.main.EndOfLevelCheck();
 				Grid.main.CreateSlice();
@@ -726,12 +726,12 @@ public abstract class Player : MonoBehaviour
 			if (exit == null)
             {
 				Debug.Log("Altar! trying to find other door.");
-				// If the target holds no door, the search looks 8 columns over after CleanPosition
-				// adjusts the point.
+				// If the target holds no door, the search looks 8 columns further each time, round
+				// the tower, after CleanPosition adjusts the point.
 				for (int i = 0; i < 5; i++)
 				{
 					var pt = pos;
-					pt.column += 8;
+					pt.column = (pt.column + 8 * (i + 1)) % Grid.TotalWidth;
 					Grid.main.CleanPosition(ref pt);
 					var antiwall = (Wall)Grid.main.GetWall(pt);
 					exit = antiwall.cube.GetComponent<Door>();

@@ -67,9 +67,8 @@ public class ProfileButtonScript : MenuClickableBase {
 	public void Update() { 
 		if(_buttonActive && _writingName) {
 			if(Input.anyKeyDown) {
-  				// The length check happens before appending, so a multi-character input can push
-  				// the name past MaxLength.
-  				if(_profile.name.Length <= MaxLength && !_pattern.IsMatch(Input.inputString)) { 					
+  				// The name with the input appended may not pass MaxLength.
+  				if(_profile.name.Length + Input.inputString.Length <= MaxLength && !_pattern.IsMatch(Input.inputString)) { 					
   					_profile.name += Input.inputString;
 					AudioSource.PlayClipAtPoint(SoundManagerOptions.main.chalkWrite, transform.position);
 					

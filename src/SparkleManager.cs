@@ -303,8 +303,8 @@ public class SparkleManager : Manager
 	{
 		if (locationManager.locations == null)
 		{
-			// Retries once a second until the locations are loaded.
-			StartCoroutine(TryInOneSecond(MenuMain));
+			// Retries once a second until the locations are loaded, for the menu shown then.
+			StartCoroutine(TryInOneSecond(() => OnChangeMenu(subMenuManager.currentSubMenu)));
 			return;
 		}
 

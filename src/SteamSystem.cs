@@ -158,14 +158,15 @@ public class SteamSystem : StatSystem {
 		}
 	
 		realtime = Time.realtimeSinceStartup + 0.1f;
-		// Callbacks start after a 0.1 s grace period; the loop ends only when entries are complete
-		// or reading throws.
-		while (true) {
+		// Callbacks start after a 0.1 s grace period; the loop ends when entries are complete,
+		// reading throws, the system shuts down or 10 s pass without complete entries.
+		var giveUpTime = realtime + 10f;
+		while (!_shutdown && Time.realtimeSinceStartup < giveUpTime) {
 			if (Time.realtimeSinceStartup >= realtime) {
 				Steam.RunCallbacks();
 			}
 			yield return 0;
-			// In the editor entries are never read, so this loop keeps waiting there.
+			// In the editor entries are never read, so this loop waits there until it gives up.
 			if (!Application.isEditor && Steam.LeaderboardStatus() == 2) {
 				try {
 					var complete = FillLeaderboard(board);
@@ -201,6 +202,7 @@ public class SteamSystem : StatSystem {
 		for (int i = 0; i < count; i++) {
 			ulong userID;
 			int rank, score, detailCount;
+			System.Array.Clear(details, 0, details.Length);
 			success = Steam.GetLeaderboardEntry(i, out userID, out rank, out score, out detailCount, details, 4);
 			if (!success) {
 				Debug.LogWarning("STEAM: Failed to get leaderboard entry " + i);
@@ -222,7 +224,7 @@ public class SteamSystem : StatSystem {
 				highscore.date = 0;
 			}
 			try {
-				highscore.difficulty = (Difficulty)details[3];
+				highscore.difficulty = detailCount < 4 || !System.Enum.IsDefined(typeof(Difficulty), details[3]) ? Difficulty.Medium : (Difficulty)details[3];
 			}
 			catch {
 				highscore.difficulty = Difficulty.Medium; // old score probably
@@ -260,7 +262,9 @@ public class SteamSystem : StatSystem {
 			status = Connected ? Status.Initialized : Status.Uninitialized;	
 			return Connected;
 		}
-		catch {}
+		catch {
+			status = Status.Uninitialized;
+		}
 		return false;
 	}
 	

@@ -148,7 +148,7 @@ public class SubMenuManager : Manager
 			myTransform.eulerAngles = eulerAngles;
 
 			// Reset if duration too long
-			if (Time.time > duration * 2.0f)
+			if (Time.time > moveId + duration * 2.0f)
 				_busy = false;
 
 			yield return null;

@@ -88,11 +88,11 @@ public abstract class Trigger : MonoBehaviour
 				return;
 			}
 			if (directions == TriggerDirection.OnlyLeft) {
-				// Scaled along the trigger's right axis; returns only when both points coincide on
-				// that axis.
+				// Scaled along the trigger's right axis, the summed components are the distance of the
+				// trigger ahead of the player; returns when the player is not on its left.
 				Vector3 pTPos = Vector3.Scale(pPos, transform.right);
 				Vector3 tTPos = Vector3.Scale(transform.position, transform.right);
-				float dist = Vector3.SqrMagnitude(tTPos - pTPos);
+				float dist = Vector3.Dot(tTPos - pTPos, Vector3.one);
 				if(dist <= 0) {
 					return;
 				}
@@ -100,7 +100,7 @@ public abstract class Trigger : MonoBehaviour
 			if (directions == TriggerDirection.OnlyRight) {
 				Vector3 pTPos = Vector3.Scale(pPos, -transform.right);
 				Vector3 tTPos = Vector3.Scale(transform.position, -transform.right);
-				float dist = Vector3.SqrMagnitude(tTPos - pTPos);
+				float dist = Vector3.Dot(tTPos - pTPos, Vector3.one);
 				if (dist <= 0) {
 					return;
 				}

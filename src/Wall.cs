@@ -142,10 +142,14 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 		if(removeFromGrid)
 		{
 			var row = Grid.main.rows[_pos.row];
-			// Leaves the slot alone when a newer wall has already taken it.
-			if(object.ReferenceEquals(row.walls[_pos.column], this))
+			// Leaves a slot alone when a newer wall has already taken it; a wall on a rainbow slot
+			// also holds the slot of its pair.
+			for (int column = 0; column < row.walls.Length; column++)
 			{
-				Grid.main.rows[_pos.row].walls[_pos.column] = null;
+				if(object.ReferenceEquals(row.walls[column], this))
+				{
+					row.walls[column] = null;
+				}
 			}
 		}
 

@@ -11,6 +11,8 @@ public class JournalTests
 		Game.NewProfile(1, "Alice");
 		Assert.Contains("Nothing called 'Location 10'", Game.Type("click Location 10"));
 		Assert.False(Manager.locationManager.locations[10].gameObject.active);
+		MenuMapLocation first = Manager.locationManager.locations[1];
+		Assert.Equal(first.transform.position, first.miniature.transform.position);
 		Vector3 before = MenuMapTraveler.main.transform.localPosition;
 		Game.Type("click Map", "wait 1", "click @Location 1", "wait 2");
 		Assert.NotEqual(before, MenuMapTraveler.main.transform.localPosition);
@@ -21,7 +23,9 @@ public class JournalTests
 		Debug.logged += (type, message) => loads.Add(message);
 		Engine.sceneLoaded += loads.Add;
 		OptionsManager.GetCurrentProfile().difficulty = 2;
-		Game.Type("click Enter temple", "wait 1", "click Dan", "wait 1");
+		Game.Type("click Enter temple", "wait 1", "click Dan", "wait 0.8");
+		Assert.True(GameObject.Find("Dan").animation.IsPlaying("Dan selected"));
+		Game.Type("wait 0.2");
 		Assert.Equal(1, GameData.info.levelNumber);
 		Assert.Equal(Character.Dan, GameData.character);
 		Assert.Equal(Difficulty.Hard, GameData.difficulty);

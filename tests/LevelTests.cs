@@ -93,6 +93,13 @@ public class LevelTests
 		Assert.Contains("Multiplier: x2", screen);
 		Assert.Contains("Depth: -20 m", screen);
 		Assert.InRange(Hud.main.transform.FindChild("Multiplier Meter").guiTexture.pixelInset.width, 1, 100);
+
+		// A gem floating within twice its pickup distance is drawn in.
+		Transform near = new GameObject("Near").transform;
+		near.position = Player.main.transform.position + Vector3.right * 0.9f;
+		SpawnFunction.Spawn(ObjectPool.GetPool("Treasure").transform.FindChild("BlueGem").gameObject, near);
+		Game.Type("wait 0.5");
+		Assert.Equal(gems + 2, GameData.GetLoot(LootType.BlueGem, true));
 	}
 
 	[Fact]

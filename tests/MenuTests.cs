@@ -32,7 +32,7 @@ public class MenuTests
 		Game.Type("click Profile 1", "type Al-ice!", "key Return", "wait 1");
 		Assert.Equal("Alice", Options.profiles[0].name);
 		Game.Type("click Profile 2", "type ABCDEFGHIJKLMNOPQRSTUVWXYZ", "key Return", "wait 1");
-		Assert.Equal(ProfileButtonScript.MaxLength + 1, Options.profiles[1].name.Length);
+		Assert.Equal(ProfileButtonScript.MaxLength, Options.profiles[1].name.Length);
 	}
 
 	[Fact]
@@ -80,7 +80,9 @@ public class MenuTests
 		Game.Menu();
 		Assert.Contains("Help: Welcome", Game.Type("show"));
 		Assert.True(Manager.sparkleManager.sparkleProfiles[0].emit);
-		Game.Type("click Sound options", "wait 1.5");
+		// A request while the camera moves is dropped.
+		Game.Type("click Sound options", "wait 0.3", "click Graphics", "wait 1.2");
+		Assert.Equal(SubMenuType.OptionsSound, Manager.subMenuManager.currentSubMenu);
 		Assert.Contains("Hint: Turn the knobs.", Game.Type("show"));
 		Assert.True(Vector3.Distance(new Vector3(-1, 1, 1), Camera.main.transform.position) < 0.1f);
 		Game.Type("click Back to overview", "wait 1.5");
