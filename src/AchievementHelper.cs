@@ -176,24 +176,24 @@ public static class AchievementHelper
             case MedalLevel.Wood:
                 var medals = OptionsManager.GetCurrentProfile().medals;
                 var val = (int)medals[0];
-                Stats.ProgressSetAchievement(Ach.ALL_WOOD, Stat.MEDALS_WOOD, val, 21, 1, false);
+                Stats.ProgressSetAchievement(Ach.ALL_WOOD, Stat.MEDALS_WOOD, val, ProfileButtonScript.TotalLevels, 1, false);
                 break;
             case MedalLevel.Bronze:
                 medals = OptionsManager.GetCurrentProfile().medals;
                 val = (int)medals[1];
-                Stats.ProgressSetAchievement(Ach.ALL_BRONZE, Stat.MEDALS_BRONZE, val, 21, 1, false);
+                Stats.ProgressSetAchievement(Ach.ALL_BRONZE, Stat.MEDALS_BRONZE, val, ProfileButtonScript.TotalLevels, 1, false);
                 GotMedal(MedalLevel.Wood);
                 break;
             case MedalLevel.Silver:
                 medals = OptionsManager.GetCurrentProfile().medals;
                 val = (int)medals[2];
-                Stats.ProgressSetAchievement(Ach.ALL_SILVER, Stat.MEDALS_SILVER, val, 21, 1, false);
+                Stats.ProgressSetAchievement(Ach.ALL_SILVER, Stat.MEDALS_SILVER, val, ProfileButtonScript.TotalLevels, 1, false);
                 GotMedal(MedalLevel.Bronze);
                 break;
             case MedalLevel.Gold:
                 medals = OptionsManager.GetCurrentProfile().medals;
                 val = (int)medals[3];
-                Stats.ProgressSetAchievement(Ach.ALL_GOLD, Stat.MEDALS_GOLD, val, 21, 1, false);
+                Stats.ProgressSetAchievement(Ach.ALL_GOLD, Stat.MEDALS_GOLD, val, ProfileButtonScript.TotalLevels, 1, false);
                 GotMedal(MedalLevel.Silver);
                 break;
         }
@@ -506,8 +506,8 @@ public static class AchievementHelper
             if (_lastTriggeredTrap != null && block != null && Time.time - _lastTriggeredTrapTime < 1 &&
                 ReferenceEquals(_lastTriggeredTrap.block, block))
             {
-                var blockHit = (KillTrigger)_lastTriggeredTrap.GetComponentInChildren(typeof(KillTrigger));
-                if (blockHit != null && blockHit.cause == DeathCause.Spikes)
+                var killTrigger = (KillTrigger)_lastTriggeredTrap.GetComponentInChildren(typeof(KillTrigger));
+                if (killTrigger != null && killTrigger.cause == DeathCause.Spikes)
                 {
                     Stats.UnlockAchievement(Ach.HACK_TRIGGERED_TRAP);
                 }

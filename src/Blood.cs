@@ -6,10 +6,10 @@ public class Blood : MonoBehaviour
 	{
 		// Random direction up to 10 units long; y is forced upward and z forced positive and
 		// scaled to 75 percent so drops spray up and to one side.
-		Vector3 r = Random.insideUnitSphere*10;
-		r.z = Mathf.Abs(r.z)*0.75f;
-		r.y = Mathf.Abs(r.y);
-		rigidbody.velocity = r;
+		Vector3 velocity = Random.insideUnitSphere*10;
+		velocity.z = Mathf.Abs(velocity.z)*0.75f;
+		velocity.y = Mathf.Abs(velocity.y);
+		rigidbody.velocity = velocity;
 	}
 	
 	public void OnCollisionEnter ()

@@ -43,7 +43,7 @@ public class Cursor : MonoBehaviour {
 		_lastMoved = Time.realtimeSinceStartup;
 
 		Rect pos;
-		Vector2 posz;
+		Vector2 pixelOffset;
 		if (_guiTexture != null) {
 			_guiTexture.enabled = true;
 			pos = _guiTexture.pixelInset;
@@ -53,10 +53,10 @@ public class Cursor : MonoBehaviour {
 		}
 		if (_guiText != null) {
 			_guiText.enabled = true;
-			posz = _guiText.pixelOffset;
-			posz.x = Input.mousePosition.x + offsetX;
-			posz.y = Input.mousePosition.y + offsetY;
-			_guiText.pixelOffset = posz;
+			pixelOffset = _guiText.pixelOffset;
+			pixelOffset.x = Input.mousePosition.x + offsetX;
+			pixelOffset.y = Input.mousePosition.y + offsetY;
+			_guiText.pixelOffset = pixelOffset;
 		}
 	}
 	

@@ -279,7 +279,7 @@ internal class Dan : Player
 		 */
 		
 		Position blockPos = gridPosition
-			+new Position(0,1*direction);
+			+new Position(0,direction);
 		
 		Block block = Grid.main.GetBlock(blockPos) as Block;
 		if (block) 
@@ -315,7 +315,7 @@ internal class Dan : Player
 			// The block two columns away is pushed first so the nearer block has space to move
 			// into.
 			blockPos = gridPosition + 
-				new Position(0,1*direction*2);
+				new Position(0,direction*2);
 			
 			Block push = Grid.main.GetBlock(blockPos) as Block;
 			
@@ -332,10 +332,10 @@ internal class Dan : Player
 			CrumbleTrap crumble = block.GetComponentInChildren<CrumbleTrap>();
 			if (crumble)
 			{
-				AchievementHelper.Direction direction2 = GameManager.ApplySide(crumble.block.position, side).column < transform.position.x ? AchievementHelper.Direction.Left : AchievementHelper.Direction.Right;
+				AchievementHelper.Direction crashDirection = GameManager.ApplySide(crumble.block.position, side).column < transform.position.x ? AchievementHelper.Direction.Left : AchievementHelper.Direction.Right;
 				crumble.Crash();
 				Hint.HelpVars.crumbleBroken = true;
-				AchievementHelper.CrumbleTrapCrashBelow(GameManager.ApplySide(crumble.block.position,side),direction2);
+				AchievementHelper.CrumbleTrapCrashBelow(GameManager.ApplySide(crumble.block.position,side),crashDirection);
 			}
 		}
 		else

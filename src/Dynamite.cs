@@ -15,7 +15,7 @@ public class Dynamite : MonoBehaviour {
 	/// A bitmask with only the ForeMiddleground layer set, so only blocks on that layer are
 	/// blasted.
 	/// </summary>
-	private readonly int _layer = 1 << LayerMask.NameToLayer("ForeMiddleground");
+	private readonly int _layerMask = 1 << LayerMask.NameToLayer("ForeMiddleground");
 	
 	public float radius;
 	
@@ -32,7 +32,7 @@ public class Dynamite : MonoBehaviour {
 		Physics.IgnoreCollision(Player.main.colliderB, collider);
 	}
 	
-	public void Throw( Vector3 direction )
+	public void Throw( Vector3 velocity )
 	{
 		// A second throw is ignored, so the fuse time is set only once.
 		if ( _thrown ) return;
@@ -41,8 +41,7 @@ public class Dynamite : MonoBehaviour {
 		
 		rigidbody.isKinematic = false;
 		collider.isTrigger = false;
-		// The direction also sets the speed, since it is used as the velocity unchanged.
-		rigidbody.velocity = direction;
+		rigidbody.velocity = velocity;
 		rigidbody.angularVelocity = Random.insideUnitSphere*90;
 		
 		_thrown = true;
@@ -72,7 +71,7 @@ public class Dynamite : MonoBehaviour {
 		AudioSource.PlayClipAtPoint(sound, this.transform.position);
 			
 		// Blocks are found through their attached rigidbody; locked blocks survive the blast.
-		Collider[] neighbours = Physics.OverlapSphere(transform.position, radius, _layer);
+		Collider[] neighbours = Physics.OverlapSphere(transform.position, radius, _layerMask);
 		
 		foreach( var other in neighbours )
 		{

@@ -28,8 +28,8 @@ public class FlareDirectionScaler : MonoBehaviour
         // minMatch gives minIntensity.
         var t = Mathf.InverseLerp(minMatch, 1, similarity);
 
-        var i = Mathf.Lerp(minIntensity, maxIntensity, t);
+        var intensity = Mathf.Lerp(minIntensity, maxIntensity, t);
 
-        _flare.brightness = i;
+        _flare.brightness = intensity;
 	}
 }

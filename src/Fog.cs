@@ -23,8 +23,8 @@ public class Fog : MonoBehaviour
 
 	private void PlayerMoved()
 	{
-		var visible = Grid.GetPosHidden(position, false);
-		SetVisibility(visible);
+		var hidden = Grid.GetPosHidden(position, false);
+		SetVisibility(hidden);
 	}
 
 	public void SetVisibility(bool hide)

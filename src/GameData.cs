@@ -43,11 +43,11 @@ public static class GameData
         {
             dictionary = _loot;
         }
-        int localIndex;
+        int count;
         // A missing type is inserted as 0 and returns 0, so reading also writes.
-        if (dictionary.TryGetValue(type, out localIndex))
+        if (dictionary.TryGetValue(type, out count))
         {
-            return localIndex;
+            return count;
         }
         dictionary.Add(type, 0);
         return 0;
@@ -94,9 +94,9 @@ public static class GameData
     public static void SetLoot(LootType type, int amount, bool temporary = false)
     {
         // Sets the count outright instead of adding to it.
-        var from = temporary ? _tempLoot : _loot;
-        if (from.ContainsKey(type)) from[type] = amount;
-        else from.Add(type, amount);
+        var dictionary = temporary ? _tempLoot : _loot;
+        if (dictionary.ContainsKey(type)) dictionary[type] = amount;
+        else dictionary.Add(type, amount);
     }
 
     public static void ResetLoot()

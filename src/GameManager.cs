@@ -53,12 +53,12 @@ public partial class GameManager : MonoBehaviour
         if (!drawGizmos) return;
         if (visiblePositions == null) return;
         
-        foreach (var row in visiblePositions)
+        foreach (var entry in visiblePositions)
         {
 
             Vector3 position;
-            var pos = row.Value;
-            position = (Slice.BlockPosition(pos.column, row.Value.row));
+            var pos = entry.Value;
+            position = (Slice.BlockPosition(pos.column, entry.Value.row));
 
             Gizmos.DrawIcon(position, "location.psd");
         }
@@ -502,7 +502,7 @@ public partial class GameManager : MonoBehaviour
             if (item is Block)
             {
                 column++;
-                if (column >= 32) return true;
+                if (column >= Grid.TotalWidth) return true;
             }
             else if (item is BlockPlaceHolder)
             {
@@ -549,7 +549,7 @@ public partial class GameManager : MonoBehaviour
                 return null;
             }
 
-            var foundBlock = false;
+            var rowExhausted = false;
             var otherRow = _grid.rows[row];
 
             if (otherRow.state != Slice.SliceState.Locked && otherRow.state != Slice.SliceState.Ready)
@@ -569,17 +569,17 @@ public partial class GameManager : MonoBehaviour
                     column++;
 
                     //jump to next row
-                    if (column == 32)
+                    if (column == Grid.TotalWidth)
                     {
                         row++;
-                        foundBlock = true;
+                        rowExhausted = true;
                         break;
                     }
 
                     result = otherRow.blocks[column] as Block;
                 } while (!isValidBlockForShuffle(result));
             //okay so either we found a spot in this row, or just gave up on it...
-            if (foundBlock)
+            if (rowExhausted)
                 continue;
 
             if (!result)
@@ -763,8 +763,8 @@ public partial class GameManager : MonoBehaviour
         {
             // The drain rate grows with the meter: about 0.01 per second near 0, about 0.32 at 4
             // and about 0.79 at 5. A full meter therefore empties faster than a low one.
-            var savings = -.35f + .36f / Mathf.Cos(multiplierMeter / 4);
-            multiplierMeter -= savings * Time.deltaTime;
+            var drainRate = -.35f + .36f / Mathf.Cos(multiplierMeter / 4);
+            multiplierMeter -= drainRate * Time.deltaTime;
 
             if (multiplierMeter > 5.0f)
                 multiplierMeter = 5.0f;
@@ -780,7 +780,7 @@ public partial class GameManager : MonoBehaviour
 
         if (!_gameInitialized) return;
 
-        if (-player.transform.position.y > _grid.rows.Count-0)
+        if (-player.transform.position.y > _grid.rows.Count)
         {
             Debug.Log("Player fell off. Stopping..");
             enabled = false;

@@ -16,7 +16,7 @@ public class GoldStream : Treasure {
 
 	internal int				value;
 
-	private readonly int		_layer = 1 << LayerMask.NameToLayer("ForeMiddleground");
+	private readonly int		_layerMask = 1 << LayerMask.NameToLayer("ForeMiddleground");
 
 	public override void Start() {
 		base.Start();
@@ -29,7 +29,7 @@ public class GoldStream : Treasure {
 
 		RaycastHit hit;
 		// With no ground hit, no pile is ever spawned.
-		if (Physics.Raycast(this.particles.transform.position, -Vector3.up, out hit, 1000f, _layer) == true) {
+		if (Physics.Raycast(this.particles.transform.position, -Vector3.up, out hit, 1000f, _layerMask)) {
 			_spawnPosition = hit.point;
 			StartCoroutine(SpawnSequence());
 		}

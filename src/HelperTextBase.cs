@@ -140,9 +140,9 @@ public abstract class HelperTextBase : MonoBehaviour
 
         this.SetText(hint.text);
 
-        float startTime = Time.time + 0.5F;
+        float endTime = Time.time + 0.5F;
 
-        while (Time.time < startTime)
+        while (Time.time < endTime)
         {
 			yield return null;
 		}
@@ -155,9 +155,9 @@ public abstract class HelperTextBase : MonoBehaviour
         yield return StartCoroutine(HideHelpText());
 
         // Busy stays set half a second after hiding, so the next hint does not begin at once.
-        startTime = Time.time + 0.5F;
+        endTime = Time.time + 0.5F;
 
-        while (Time.time < startTime)
+        while (Time.time < endTime)
         {
             yield return null;
         }

@@ -220,24 +220,24 @@ public class PointerTimedHint : Hint {
 	}
 
 	public sealed override IEnumerator ShowSequence () {
-		var g = direction == Direction.Left ? HelperTextGame.main.arrowLeft : HelperTextGame.main.arrowRight;
-		g.gameObject.SetActiveRecursively (true);
+		var arrow = direction == Direction.Left ? HelperTextGame.main.arrowLeft : HelperTextGame.main.arrowRight;
+		arrow.gameObject.SetActiveRecursively (true);
 		var pos = (Vector3)normalizedPos;
 		// Fixed z of 20. x and y come from the normalized screen position, for example (0.5, 0.5)
 		// is the screen centre.
 		pos.z = 20;
-		g.transform.localPosition = pos;
+		arrow.transform.localPosition = pos;
 		// Only the inset's x and y are replaced, so the arrow texture keeps its width and height.
-		var pixelInset = g.pixelInset;
+		var pixelInset = arrow.pixelInset;
 		pixelInset.x = offset.x; 
 		pixelInset.y = offset.y; 
-		g.pixelInset = pixelInset;
+		arrow.pixelInset = pixelInset;
 		var endTime = Time.time + duration;
 		while (Time.time < endTime) {
 			yield return null;
 		}
 		// The arrow is hidden only when the full duration has run.
-		g.gameObject.SetActiveRecursively (false);
+		arrow.gameObject.SetActiveRecursively (false);
 	}
 }
 

@@ -32,15 +32,15 @@ class HudBarTracker : HudSmoothNumberTracker
         base.UpdateDisplay(current);
         Rect pixelInset = guiTexture.pixelInset;
         // Clamped to 0..1; values outside minValue..maxValue pin the bar to an end.
-        float inverted = Mathf.InverseLerp(minValue, maxValue, precise);
+        float fraction = Mathf.InverseLerp(minValue, maxValue, precise);
         float scale;
 
         if (_inverse)
         {
-            scale = Mathf.Lerp(maxScale, minScale, inverted);
+            scale = Mathf.Lerp(maxScale, minScale, fraction);
         } else
         {
-            scale = Mathf.Lerp(minScale, maxScale, inverted);
+            scale = Mathf.Lerp(minScale, maxScale, fraction);
         }
 
         switch (axis)

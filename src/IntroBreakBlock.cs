@@ -24,15 +24,15 @@ public class IntroBreakBlock : MonoBehaviour
     {
         // Blocks are broken in array order, so they must be sorted by ascending frame or later
         // entries wait behind earlier ones.
-        foreach (var block in blocks)
+        foreach (var item in blocks)
         {
             // Frames assume 30 per second; frame 45 breaks at 1.5 seconds after level load.
-            var breakTime = block.frame / 30.0f;
+            var breakTime = item.frame / 30.0f;
             while (Time.timeSinceLevelLoad < breakTime)
             {
                 yield return null;
             }
-            BreakBlock(block.block);
+            BreakBlock(item.block);
 
         }
     }

@@ -26,7 +26,7 @@ public abstract class JournalContentManager<TContent, TData> : JournalContentMan
     public override void LoadPage(int pageNumber)
     {
         // Throws if the page number was never created.
-        var manager = contents[pageNumber];
-        manager.OnLoad();
+        var content = contents[pageNumber];
+        content.OnLoad();
     }
 }

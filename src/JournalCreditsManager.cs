@@ -9,8 +9,8 @@ public class JournalCreditsManager : JournalContentManager<JournalCreditsContent
     public JournalCreditsContent content;
     public Renderer info;
 
-    private bool _tag1;
-    private bool _tag2;
+    private bool _gotBackspace;
+    private bool _gotReturn;
 
     public void Start()
     {
@@ -30,9 +30,9 @@ public class JournalCreditsManager : JournalContentManager<JournalCreditsContent
 
         // Backspace, then Return, then right control reveal the info renderer; each flag stays set
         // once reached.
-        if (Input.GetKey(KeyCode.Backspace)) _tag1 = true;
-        if (_tag1 && Input.GetKey(KeyCode.Return)) _tag2 = true;
-        if (_tag2 && Input.GetKey(KeyCode.RightControl)) info.enabled = true;
+        if (Input.GetKey(KeyCode.Backspace)) _gotBackspace = true;
+        if (_gotBackspace && Input.GetKey(KeyCode.Return)) _gotReturn = true;
+        if (_gotReturn && Input.GetKey(KeyCode.RightControl)) info.enabled = true;
     }
 
     protected override void CreateEmptyPage(int pageNumber)

@@ -66,12 +66,12 @@ public class LightFadeMaterial : MonoBehaviour
 		
 		// Gets 0 at range and 1 at range+scale, e.g. range 5 and scale 10 gives 0.5 at distance
 		// 10. Lerp clamps it, so nearer is full colour and farther is black.
-		float normal = (Vector3.Distance(_myTransform.position,_lightTransform.position) - range) / scale;
+		float fade = (Vector3.Distance(_myTransform.position,_lightTransform.position) - range) / scale;
 		
 		for (int index = 0; index < _materials.Length; index++)
 		{
 			var mat = _materials[index];
-			var target = Color.Lerp(originalColors[index], Color.black, normal);
+			var target = Color.Lerp(originalColors[index], Color.black, fade);
 			if (_tint[index])
 			{
 				mat.SetColor("_TintColor",target);

@@ -100,9 +100,9 @@ public class MenuGameOverSequencer : MonoBehaviour
 		HelperTextMenu.main.ShowHelp(new HintClickToContinue());
 		
 		// The one second wait keeps a key still held from skipping the hint.
-		float timeElapsed = Time.time + 1f;
+		float delayUntil = Time.time + 1f;
 
-		while (Time.time < timeElapsed)
+		while (Time.time < delayUntil)
 		{
 			yield return null;
 		}
@@ -138,7 +138,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 		SubMenuManager subMenuManager = Manager.subMenuManager;
 		subMenuManager.PlayAnimation(subMenuManager.overviewIdle, true);
 		
-		// One frame delay!
+		// Two frames delay!
 		yield return null;
 
 		yield return null;
@@ -159,7 +159,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 		highscore.date = System.DateTime.Now.ToBinary();
 		
 		// The multiplier is one plus the difficulty factor, rounded to one decimal: a factor of
-		// 0.25 gives 1.3 (rounding goes to even), so a score of 1000 becomes 1300 points, rounded
+		// 0.25 gives 1.2 (rounding goes to even), so a score of 1000 becomes 1200 points, rounded
 		// up.
 		float difficultyFactor = (float)System.Math.Round(GameData.difficultyFactor + 1f, 1);
 		
@@ -173,7 +173,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 		
 		// Only a rank below 10 counts as a new high score, so the rank returned is treated as
 		// zero-based within a top-ten list.
-		bool newHighscore = highscoreRank < 10;
+		bool newHighscore = highscoreRank < ScoreBoard.Size;
 		
 		HelperTextMenu.main.helpTextSequenceBusy = true;
 		
@@ -244,7 +244,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 			yield return null;
 		}
 
-		LevelProgressInfo levelInfo = profile.GetLevel(levelNumber);
+		LevelProgressInfo levelProgress = profile.GetLevel(levelNumber);
 		
 		LocationManager locationManager = Manager.locationManager;
 		
@@ -256,7 +256,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 		
 		// True only the first time this level is finished; a replay of a finished level skips
 		// unlocks, diary pages and map reveals.
-		bool levelComplete = levelInfo.completed == false;
+		bool levelComplete = levelProgress.completed == false;
 		
 		// An unlock id of zero or less means no location to unlock.
 		MenuMapLocation unlockMapLocationA = completedLevelInfo.unlocksLevelA > 0 ? locationManager.locations[completedLevelInfo.unlocksLevelA] : null;
@@ -264,7 +264,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 		
 		if (levelComplete)
 		{
-			levelInfo.completed = true;
+			levelProgress.completed = true;
 
 			bool hasGothic = false;
 			bool hasPersian = false;
@@ -346,11 +346,11 @@ public class MenuGameOverSequencer : MonoBehaviour
 
 		// The medal is one step above the profile difficulty, so the lowest difficulty yields the
 		// first medal level above zero.
-		MedalLevel medalLevel = (MedalLevel)((int)(profile.difficulty) + 1);
+		MedalLevel medalLevel = (MedalLevel)(profile.difficulty + 1);
 
 		// A medal is granted only when it beats the stored one; replaying on an equal or lower
 		// difficulty grants nothing.
-		bool grantNewMedal = levelInfo.medalLevel < (int)medalLevel;
+		bool grantNewMedal = levelProgress.medalLevel < (int)medalLevel;
 		
 		// Encyclopedia pages come from location A when there is one, otherwise from B.
 		MenuMapLocation diaryMapLocation = unlockMapLocationA != null ? unlockMapLocationA : unlockMapLocationB;
@@ -358,9 +358,9 @@ public class MenuGameOverSequencer : MonoBehaviour
 		JournalInstructionsItem journalInstructions = diaryMapLocation ? diaryMapLocation.unlocks : null;
 		JournalInstructionsItem journalInstructions2 = diaryMapLocation ? diaryMapLocation.unlocks2 : null;
 		
-		if (grantNewMedal == true)
+		if (grantNewMedal)
 		{
-			levelInfo.medalLevel = (int)medalLevel;
+			levelProgress.medalLevel = (int)medalLevel;
 			
 			levelInfoManager.GrantMedal(levelNumber, medalLevel);
 		}
@@ -386,7 +386,7 @@ public class MenuGameOverSequencer : MonoBehaviour
 			}
 		}
 
-		if (levelComplete == true)
+		if (levelComplete)
 		{
 			int lastDiaryEntry = -1;
 			
@@ -453,10 +453,10 @@ public class MenuGameOverSequencer : MonoBehaviour
 				
 				if (journalInstructions != null)
 				{
-					int diaryIndex = journalInstructions.page;
-					diaryIndex = diaryIndex - (diaryIndex % 2);
+					int encyclopediaPage = journalInstructions.page;
+					encyclopediaPage = encyclopediaPage - (encyclopediaPage % 2);
 					
-					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, diaryIndex);
+					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, encyclopediaPage);
 					
 					HelperTextMenu.main.ShowHelp(new HintNewElementClick());
 
@@ -477,10 +477,10 @@ public class MenuGameOverSequencer : MonoBehaviour
 				
 				if (journalInstructions2 != null)
 				{
-					int diaryIndex = journalInstructions2.page;
-					diaryIndex = diaryIndex - (diaryIndex % 2);
+					int encyclopediaPage = journalInstructions2.page;
+					encyclopediaPage = encyclopediaPage - (encyclopediaPage % 2);
 					
-					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, diaryIndex);
+					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, encyclopediaPage);
 					
 					HelperTextMenu.main.ShowHelp(new HintNewElementClick());
 
@@ -510,10 +510,10 @@ public class MenuGameOverSequencer : MonoBehaviour
 					
 					// The gem level is read as one-based, so the page comes from the entry one
 					// below it; a gem level of zero would index out of range.
-					int diaryIndex = instructionManager.gemLevels[instructionManager.gemLevel - 1].page;
-					diaryIndex = diaryIndex - (diaryIndex % 2);
+					int encyclopediaPage = instructionManager.gemLevels[instructionManager.gemLevel - 1].page;
+					encyclopediaPage = encyclopediaPage - (encyclopediaPage % 2);
 					
-					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, diaryIndex);
+					JournalPageManager.main.RequestSection(JournalSection.Encyclopedia, encyclopediaPage);
 					
 					HelperTextMenu.main.ShowHelp(new HintNewGemLevelClick());
 	

@@ -108,8 +108,8 @@ public class MenuKnob : MenuClickableBase {
 		bool hasChanged = percent != _oldPercent;
 		if(hasChanged) {
 			_oldPercent = percent;
-			bool playSound = !changeOnRelease;
-			if(playSound) {
+			bool fireChanged = !changeOnRelease;
+			if(fireChanged) {
 				if(Changed != null) {
 					Changed(percent);
 				}

@@ -35,7 +35,7 @@ public class MenuMapTraveler : MonoBehaviour {
 		ready = true;
 	}
 	
-	// Callback, usually from MenuMapLocation.Clicked()
+	// Callback, usually from MenuMapLocation.OnMouseDown()
 	// @PRE: Hideout is visible.
 	// @PRE: everything is established, so if something is ready==false, you probably did not clean something up correctly.
 	public void Travel(Transform t, bool nextMenu) { 
@@ -71,12 +71,12 @@ public class MenuMapTraveler : MonoBehaviour {
 	} 
 	
 	public void UpdateTransform(float percent) {
-		// updates rotation only if there is no delta movement
+		// updates rotation only if there is delta movement
         if (start == end) { return; }       
         // Flattening the start height makes the facing direction horizontal; the tiny forward bias
         // avoids a zero vector for LookRotation.
-        var a = start; a.y = end.y;
-		var endRot = Quaternion.LookRotation(end - a + 0.001f * Vector3.forward, Vector3.up);
+        var flatStart = start; flatStart.y = end.y;
+		var endRot = Quaternion.LookRotation(end - flatStart + 0.001f * Vector3.forward, Vector3.up);
 		transform.rotation = Quaternion.Slerp(transform.rotation, endRot, 0.05f);
 		transform.localPosition = GetNewPosition(percent);
 	}

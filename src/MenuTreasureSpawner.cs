@@ -117,7 +117,7 @@ public class MenuTreasureSpawner : MonoBehaviour
 	{
 		// Read loot.
 		int gold = GameData.GetLoot(LootType.Gold);
-		var lastScore = gold;
+		var startGold = gold;
 		
 		// When spawning gold, we allow 10% of the gold to be spawned as bounce coins.
 		float bounceCount = Math.Min(gold * 0.1f, 20);
@@ -140,10 +140,10 @@ public class MenuTreasureSpawner : MonoBehaviour
 
 		while (true)
 		{
-			// This runs from 0 to 1 as gold is used up, so the shown points rise from 0 towards
+			// This runs from 1 to 0 as gold is used up, so the shown points rise from 0 towards
 			// the last score; with no gold the range is empty.
-			var gotScore = Mathf.InverseLerp(0f, lastScore, gold);
- 			scoreWindow.points = Mathf.RoundToInt(Mathf.Lerp(GameData.lastScore, 0, gotScore));
+			var goldLeft = Mathf.InverseLerp(0f, startGold, gold);
+ 			scoreWindow.points = Mathf.RoundToInt(Mathf.Lerp(GameData.lastScore, 0, goldLeft));
 			
 			yield return null;
 			
@@ -200,8 +200,8 @@ public class MenuTreasureSpawner : MonoBehaviour
 			{
 				// Find a random loot to spawn.
 				var type = (LootType)Random.Range(1, 5 + 1);
-				var oldGem = GameData.GetLoot(type);
-				if (oldGem > 0)
+				var gemsLeft = GameData.GetLoot(type);
+				if (gemsLeft > 0)
 				{
 					// Spawn.
 					switch (type)			{
@@ -228,7 +228,7 @@ public class MenuTreasureSpawner : MonoBehaviour
 				    }
 				    GameData.SetLoot(type, GameData.GetLoot(type) - 1);
 				}
-				else if (oldGem == 0)
+				else if (gemsLeft == 0)
 				{
 					// none left, level complete
 					newLoot.Add(type, null);

@@ -15,7 +15,7 @@ public partial class MeshCombineUtility
 	/// </summary>
 	public static Mesh Combine (MeshInstance[] combines, bool generateStrips)
 	{
-		int triangleCount = 0;
+		int vertexCount = 0;
 		int triangleIndexCount = 0;
 		int stripLength = 0;
 		
@@ -24,7 +24,7 @@ public partial class MeshCombineUtility
 			if (combine.mesh)
 			{
 				// Keep track of number of vertices so far
-				triangleCount += combine.mesh.vertexCount;
+				vertexCount += combine.mesh.vertexCount;
 				
 				if (generateStrips)
 				{
@@ -68,16 +68,16 @@ public partial class MeshCombineUtility
 		}
 		
 		// Build mesh & vertex arrays
-		Vector3[] vertices = new Vector3[triangleCount];
-		Vector3[] normals = new Vector3[triangleCount];
-		Vector4[] tangents = new Vector4[triangleCount];
-		Vector2[] uv = new Vector2[triangleCount];
-		Vector2[] uv1 = new Vector2[triangleCount];
+		Vector3[] vertices = new Vector3[vertexCount];
+		Vector3[] normals = new Vector3[vertexCount];
+		Vector4[] tangents = new Vector4[vertexCount];
+		Vector2[] uv = new Vector2[vertexCount];
+		Vector2[] uv1 = new Vector2[vertexCount];
 
 		int[] triangles = new int[triangleIndexCount];
 		// The size comes from the first pass, so the writing pass below must add exactly the same
 		// sewing to stay within bounds.
-		int[] stroot = new int[stripLength];
+		int[] combinedStrip = new int[stripLength];
 
 		// Combine by means of merging arrays
 		int offset;
@@ -141,9 +141,9 @@ public partial class MeshCombineUtility
 		}
 		
 		// Fairly simple merging of triangle lists.
-		int count, triangleOffset;
+		int count, vertexOffset;
 		count = 0;
-		triangleOffset = 0;
+		vertexOffset = 0;
 		// Reset here because it now serves as the write position in the strip array.
 		stripLength = 0;
 		
@@ -160,22 +160,22 @@ public partial class MeshCombineUtility
 						if ((stripLength&1) == 1)
 						{
 							// Odd
-							stroot[stripLength+0] = stroot[stripLength-1]; // Sew
-							stroot[stripLength+1] = strip[0] + triangleOffset; // Sew
-							stroot[stripLength+2] = strip[0] + triangleOffset;
+							combinedStrip[stripLength+0] = combinedStrip[stripLength-1]; // Sew
+							combinedStrip[stripLength+1] = strip[0] + vertexOffset; // Sew
+							combinedStrip[stripLength+2] = strip[0] + vertexOffset;
 							stripLength += 3;
 						}
 						else
 						{
 							// Even
-							stroot[stripLength+0] = stroot[stripLength-1]; // Sew
-							stroot[stripLength+1] = strip[0] + triangleOffset; // Sew
+							combinedStrip[stripLength+0] = combinedStrip[stripLength-1]; // Sew
+							combinedStrip[stripLength+1] = strip[0] + vertexOffset; // Sew
 							stripLength += 2;
 						}
 					}
 					
 					for (int i=0;i<strip.Length;i++)
-						stroot[i+stripLength] = strip[i] + triangleOffset;
+						combinedStrip[i+stripLength] = strip[i] + vertexOffset;
 					stripLength += strip.Length;
 				}
 				else
@@ -183,7 +183,7 @@ public partial class MeshCombineUtility
 					int[] tris = combine.mesh.GetTriangles(combine.subMeshIndex);
 					for (int i=0;i<tris.Length;i++)
 					{
-						triangles[i+count] = tris[i] + triangleOffset;
+						triangles[i+count] = tris[i] + vertexOffset;
 					}
 					
 					count += tris.Length;
@@ -191,7 +191,7 @@ public partial class MeshCombineUtility
 				
 				// Indices are shifted by the vertices of earlier meshes. For example, if the first
 				// mesh has 24 vertices, index 0 of the second mesh becomes 24.
-				triangleOffset += combine.mesh.vertexCount;
+				vertexOffset += combine.mesh.vertexCount;
 			}
 		}		
 
@@ -203,7 +203,7 @@ public partial class MeshCombineUtility
 		combinedMesh.uv = uv;
 		combinedMesh.uv1 = uv1;
 		if (generateStrips)
-			combinedMesh.SetTriangleStrip(stroot,0);
+			combinedMesh.SetTriangleStrip(combinedStrip,0);
 		else
 			combinedMesh.triangles = triangles;
 	

@@ -34,9 +34,9 @@ public class PickupTrigger : MonoBehaviour
         {
             return;
         }
-        Vector3 posa = Player.main.transform.position;
-        Vector3 posb = transform.position;
-        float dist = Vector3.Distance(posa, posb);
+        Vector3 playerPos = Player.main.transform.position;
+        Vector3 pickupPos = transform.position;
+        float dist = Vector3.Distance(playerPos, pickupPos);
         // Picks up inside distance, every frame the condition holds. Between distance and twice
         // that, a negative explosion force pulls the target toward the player. For example, with
         // distance 2 the pickup happens under 2 and the pull acts from 2 to 4.
@@ -46,7 +46,7 @@ public class PickupTrigger : MonoBehaviour
         }
         else if(dist < distance*2)
         {
-            target.rigidbody.AddExplosionForce(-10f, posa, distance*2);
+            target.rigidbody.AddExplosionForce(-10f, playerPos, distance*2);
         }
     }
 }

@@ -288,8 +288,8 @@ public abstract class Player : MonoBehaviour
 			{
 				if (!hit.rigidbody) continue;
 				Vector3 velocityObject = GameManager.ApplySideIntermediate(hit.rigidbody.velocity, intermediateSide);
-				// This averages over all obstacles, including those without a rigidbody. Line 259
-				// then divides by the count again and halves the result. For example, two
+				// This averages over all obstacles, including those without a rigidbody. The line
+				// after the loop divides by the count again and halves the result. For example, two
 				// platforms moving at 2 give objectSpeed 2, which adds 2 / 2 / 2 = 0.5.
 				objectSpeed += velocityObject.x / sensorFeet.obstacles.Length;
 			}
@@ -598,10 +598,10 @@ public abstract class Player : MonoBehaviour
 
 		float pickupEndTime = Time.time + 0.5f;
 		// Pulls the hero toward the point one unit in front of the map block over 0.5 s.
-		var localStartPosition = transformMapBlock.position - transformMapBlock.forward;
+		var targetPosition = transformMapBlock.position - transformMapBlock.forward;
 		while (Time.time < pickupEndTime)
 		{
-			transform.localPosition = Vector3.Lerp(localStartPosition, transform.localPosition, (pickupEndTime - Time.time) / 0.5f);
+			transform.localPosition = Vector3.Lerp(targetPosition, transform.localPosition, (pickupEndTime - Time.time) / 0.5f);
 			yield return null;
 		}
 
@@ -675,22 +675,22 @@ public abstract class Player : MonoBehaviour
 		float endTime = Time.time + 0.15f;
 
 		Transform transformDoor = door.wall.transform;
-		var localStartPosition = transformDoor.position - transformDoor.forward;
+		var targetPosition = transformDoor.position - transformDoor.forward;
 
 		while (Time.time < endTime)
 		{
-			transform.position = Vector3.Lerp(localStartPosition, transform.position, (endTime - Time.time) / 0.15f);
+			transform.position = Vector3.Lerp(targetPosition, transform.position, (endTime - Time.time) / 0.15f);
 			yield return null;
 		}
 		endTime = Time.time + 0.6f;
 		
-		localStartPosition = transformDoor.position + transformDoor.forward;
+		targetPosition = transformDoor.position + transformDoor.forward;
 
 		var lastPos = transform.position;
 		animation.StartOverrideAnimation(CharacterAnimations.EnterDoor);
 		while (Time.time < endTime)
 		{
-			transform.position = Vector3.Lerp(localStartPosition, lastPos, (endTime - Time.time) / 0.6f);
+			transform.position = Vector3.Lerp(targetPosition, lastPos, (endTime - Time.time) / 0.6f);
 			yield return null;
 		}
 
@@ -733,12 +733,12 @@ public abstract class Player : MonoBehaviour
 					var pt = pos;
 					pt.column = (pt.column + 8 * (i + 1)) % Grid.TotalWidth;
 					Grid.main.CleanPosition(ref pt);
-					var antiwall = (Wall)Grid.main.GetWall(pt);
-					exit = antiwall.cube.GetComponent<Door>();
+					var otherWall = (Wall)Grid.main.GetWall(pt);
+					exit = otherWall.cube.GetComponent<Door>();
 
 					if (exit != null)
 					{
-						wall = antiwall;
+						wall = otherWall;
 						Debug.Log("success");
 						break;
 					}
@@ -874,11 +874,11 @@ public abstract class Player : MonoBehaviour
 		}
 		
 		// The hero is thrown up and outward from the current face at speed 4.
-		var normalizedRotation = GameManager.ApplySideIntermediate(new Vector3(0, 0.75f, -1), -intermediateSide);
+		var throwDirection = GameManager.ApplySideIntermediate(new Vector3(0, 0.75f, -1), -intermediateSide);
 
 		animation.StartOverrideAnimation(CharacterAnimations.Falling);
 		rigidbody.isKinematic = false;
-		rigidbody.velocity = normalizedRotation * 4;
+		rigidbody.velocity = throwDirection * 4;
 
 		float endTime = Time.time + 0.35f;
 		while (Time.time < endTime)

@@ -100,8 +100,7 @@ public class ProfileButtonScript : MenuClickableBase {
 		_writingName = false;
 		string name = _profile.name;
 		// A fresh Profile discards whatever was loaded into the slot, keeping only the typed name.
-		Profile newProfile = new Profile(profileId);
-		_profile = newProfile;
+		_profile = new Profile(profileId);
 		_profile.name = name;
 		_profile.campaignSeed = UnityEngine.Random.Range(0, 10000);
 		_profile.exists = true;
@@ -227,13 +226,13 @@ public class ProfileButtonScript : MenuClickableBase {
 	}
 	
 	protected IEnumerator BlinkCursor() {
-		float min = 0.5f;
+		float interval = 0.5f;
 		while(true) {
 			_cursor = "|";
 			UpdateTextFields();
 			
 			// Toggles the cursor every 0.5 s until the coroutine is stopped.
-			float end = Time.time + min;
+			float end = Time.time + interval;
 			while(Time.time < end) {
 				yield return null;
 			}
@@ -241,7 +240,7 @@ public class ProfileButtonScript : MenuClickableBase {
 			_cursor = "";
 			UpdateTextFields();
 			
-			end = Time.time + min;
+			end = Time.time + interval;
 			while(Time.time < end) {
 				yield return null;
 			}

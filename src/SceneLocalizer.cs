@@ -7,21 +7,21 @@ public static class SceneLocalizer
 {
 	public static void LocalizeTypes(Transform root)
 	{
-		foreach (TextMesh text in root.GetComponentsInChildren<TextMesh>(true))
+		foreach (TextMesh textMesh in root.GetComponentsInChildren<TextMesh>(true))
 		{
-			text.text = L.Get(text.text, Context(text));
+			textMesh.text = L.Get(textMesh.text, Context(textMesh));
 		}
-		foreach (GUIText text in root.GetComponentsInChildren<GUIText>(true))
+		foreach (GUIText guiText in root.GetComponentsInChildren<GUIText>(true))
 		{
-			text.text = L.Get(text.text, Context(text));
+			guiText.text = L.Get(guiText.text, Context(guiText));
 		}
 	}
 
 	/// <summary>
 	/// The scene and the object, e.g. "menu new - levelName".
 	/// </summary>
-	private static string Context(Component text)
+	private static string Context(Component component)
 	{
-		return Application.loadedLevelName + " - " + text.name;
+		return Application.loadedLevelName + " - " + component.name;
 	}
 }

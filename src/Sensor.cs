@@ -8,20 +8,20 @@ using UnityEngine;
 /// </summary>
 public class Sensor : MonoBehaviour
 {
-	int _layer;
+	int _layerMask;
 
 	public bool Touching;
 	public RaycastHit[] obstacles = new RaycastHit[0];
 
 	public void Start()
 	{
-		_layer = 1 << LayerMask.NameToLayer("ForeMiddleground");
+		_layerMask = 1 << LayerMask.NameToLayer("ForeMiddleground");
 	}
 
 	public void Update()
 	{
 		var hits = new List<RaycastHit>();
-		foreach (RaycastHit hit in Physics.RaycastAll(transform.position, transform.forward, transform.lossyScale.z, _layer))
+		foreach (RaycastHit hit in Physics.RaycastAll(transform.position, transform.forward, transform.lossyScale.z, _layerMask))
 		{
 			if (!hit.collider.isTrigger) hits.Add(hit);
 		}

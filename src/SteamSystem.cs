@@ -543,10 +543,10 @@ public class SteamSystem : StatSystem {
 	/// Only queued here; the main loop uploads it once the board has been found.
 	/// </summary>
 	public override void SubmitScore(ScoreBoard board, Highscore highscore) {
-		var sb = new Score();
-		sb.board = board;
-		sb.score = highscore;
-		_submittedScores.Add(sb);
+		var score = new Score();
+		score.board = board;
+		score.score = highscore;
+		_submittedScores.Add(score);
 	}
 
 	public override bool supportsFiles {

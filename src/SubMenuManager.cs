@@ -134,9 +134,9 @@ public class SubMenuManager : Manager
 		Vector3 startPos = myTransform.position;
 		Vector3 eulerAngles = myTransform.rotation.eulerAngles;
 		// The loop ends at the latest three durations after start, e.g. 1.2 s for 0.4.
-		float startTime = Time.time + duration * 3.0f;
+		float endTime = Time.time + duration * 3.0f;
 
-		while (Time.time < startTime && _moveId == moveId)
+		while (Time.time < endTime && _moveId == moveId)
 		{
 			startPos.x = Mathf.SmoothDamp(startPos.x, targetPos.x, ref _smoothPos.x, duration);
 			startPos.y = Mathf.SmoothDamp(startPos.y, targetPos.y, ref _smoothPos.y, duration);

@@ -47,13 +47,13 @@ public class TestBlockCreation : MonoBehaviour {
 		Profiler.BeginSample("simplex");
 		for (int x = 0; x < width; ++x) {
 			for (int y = 0; y < height; ++y) {
-				bool b = false;
+				bool solid = false;
 				if (roomEnabled && noiseRoom.GetBool(x, y))
-					b = true;
+					solid = true;
 				else if (pathEnabled && noisePath.GetBool(x, y))
-					b = true;
+					solid = true;
 				// Room noise is checked before path noise; inverted swaps which cells get a block.
-				if (b ^ inverted) {
+				if (solid ^ inverted) {
 					GameObject obj = (GameObject) Instantiate(block, new Vector3(x, y), Quaternion.identity);
 					obj.transform.parent = buildTarget;
 				}

@@ -45,11 +45,11 @@ public class TreasureChest : Treasure, IPickup
 			Vector3 position = Camera.main.WorldToViewportPoint(transform.position);
 			HudTextEffect effect = (HudTextEffect) Instantiate(ReferenceHelper<GameHelper>.main.hudPickupEffect, position, Quaternion.identity);
 			effect.transform.parent = null;
-			int temp = GameManager.main.AddScore(Mathf.Min(scoreLeft, 100));
+			int addedScore = GameManager.main.AddScore(Mathf.Min(scoreLeft, 100));
 			// Shows and records the amount AddScore returns, not the requested chunk.
-			effect.text = "+" + temp;
+			effect.text = "+" + addedScore;
 			scoreLeft -= 100;
-			GameData.AddLoot(LootType.Gold, temp);
+			GameData.AddLoot(LootType.Gold, addedScore);
 
 			// Wait a bit...
 			float wait = Time.time + 0.35f;

@@ -27,15 +27,14 @@ public abstract class Trigger : MonoBehaviour
 	/// <summary>
 	/// Only the ForeMiddleground layer can block line of sight.
 	/// </summary>
-	static readonly int _Layer = 1<<LayerMask.NameToLayer("ForeMiddleground");
+	static readonly int _LayerMask = 1<<LayerMask.NameToLayer("ForeMiddleground");
 	float _gizmoLineEnabledTime;
 
 	public string usingSphere = "=====";
 	public string usingBox = "=====";
 
 	public void OnDrawGizmosSelected() {
-		Color c = new Color(.2f, .5f, .2f);
-		Gizmos.color = c;
+		Gizmos.color = new Color(.2f, .5f, .2f);
 		
 		if (type == TriggerType.Sphere) {
 			Gizmos.DrawWireSphere(transform.position, distance);
@@ -140,11 +139,11 @@ public abstract class Trigger : MonoBehaviour
 			// raycastBackwards casts from player to origin instead of origin to player.
 			if (raycastBackwards)
 			{
-				_raycastSuccess = !Physics.Linecast(Player.main.transform.position, raycastOrigin.position, _Layer);
+				_raycastSuccess = !Physics.Linecast(Player.main.transform.position, raycastOrigin.position, _LayerMask);
 			}
 			else
 			{
-				_raycastSuccess = !Physics.Linecast(raycastOrigin.position, Player.main.transform.position, _Layer);
+				_raycastSuccess = !Physics.Linecast(raycastOrigin.position, Player.main.transform.position, _LayerMask);
 			}
 		}
 		

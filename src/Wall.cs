@@ -214,9 +214,9 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 			yield break;
 		}
 		
-		GameObject block1 = SpawnFunction.SpawnFromPool(spawnTarget, _SpawningPool);
+		GameObject blockObject = SpawnFunction.SpawnFromPool(spawnTarget, _SpawningPool);
 		
-		var newBlock = block1.GetComponent<Block>();
+		var newBlock = blockObject.GetComponent<Block>();
 		
 		if (newBlock)
 		{
@@ -394,11 +394,11 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 		var renderersLength = _fadeRenderers.Length;
 		for (int i = 0; i < renderersLength; i++)
 		{
-			var renderer2 = _fadeRenderers[i];
-			materials.AddRange(renderer2.materials);
+			var fadeRenderer = _fadeRenderers[i];
+			materials.AddRange(fadeRenderer.materials);
 		}
 		
-		var target = materials[0].color;
+		var startColor = materials[0].color;
 		
 		// Showing fades over 0.25s. Hiding fades until the renderer switch 0.3s after the hide
 		// started.
@@ -407,11 +407,11 @@ public class Wall : MonoBehaviour, IConcealable, IBlock, IHideable
 
 		while(Time.time < time)
 		{
-			var a = !_show ? Color.black : Color.white;
+			var fadeColor = !_show ? Color.black : Color.white;
 			// f runs from 1 to 0, so the colour goes from the first material's colour toward black
 			// or white.
 			var f = (time - Time.time) / waitTime;
-			var newColor = Color.Lerp(a, target, f);
+			var newColor = Color.Lerp(fadeColor, startColor, f);
 
 			foreach (var mat in materials)
 				if (mat != null) mat.color = newColor;
