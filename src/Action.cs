@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 internal abstract class Action : IAction
 {
-    public const int FactorLow__ = 2;
-    public const int FactorMed__ = 4;
-    public const int FactorHigh_ = 6;
+    public const int FactorLow = 2;
+    public const int FactorMed = 4;
+    public const int FactorHigh = 6;
 
     public abstract IEnumerator Sequence();
 
@@ -53,7 +53,7 @@ internal abstract class Action : IAction
         var difference = Mathf.Abs(distance - target)*2;
         if (difference < 10)
         {
-            return Mathf.RoundToInt((10 - difference));
+            return Mathf.RoundToInt(10 - difference);
         }
 
         return 0;

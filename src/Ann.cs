@@ -43,8 +43,8 @@ class Ann : Player
 		if (_hanging) {
 			// If no longer hanging.
 			if (!controlsEnabled || this.sensorHang.Touching ||
-				!this.sensorFront.Touching || (this.turnedLeft && Input.GetAxisRaw("Horizontal") > -1/2f) ||
-				(!this.turnedLeft && Input.GetAxisRaw("Horizontal") < 1/2f)) {
+				!this.sensorFront.Touching || (this.turnedLeft && Input.GetAxisRaw("Horizontal") > -0.5f) ||
+				(!this.turnedLeft && Input.GetAxisRaw("Horizontal") < 0.5f)) {
 				LetGo();
 			}
 			
@@ -60,7 +60,7 @@ class Ann : Player
 			// can start hanging with less strength than a swing needs.
 			if (strength > _PickCoolDown && controlsEnabled && this.sensorFront.Touching &&
 				!this.sensorHang.Touching && this.rigidbody.velocity.y <= 0) {
-				if ((this.turnedLeft && Input.GetAxisRaw("Horizontal") < -1/2f) ||
+				if ((this.turnedLeft && Input.GetAxisRaw("Horizontal") < -0.5f) ||
 				(!this.turnedLeft && Input.GetAxisRaw("Horizontal") > 0.5f)) {
 					HangOn();
 				}

@@ -168,7 +168,6 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 			// taken it is left alone.
 			if (ReferenceEquals(s.blocks[_pos.column], this))
 			{
-				s = Grid.main.rows[_pos.row];
 				s.blocks[_pos.column] = null;
 			}
 			// A move in progress may hold a placeholder at the origin or a claim at the target;
@@ -386,7 +385,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		AudioSource slideSource = ReferenceHelper<ThemeHelper>.main.blockMoveSoundSource;
 		Vector3 start = transform.position;
 		float t = Time.time;
-		float speed = +4.2f;
+		float speed = 4.2f;
 		// At speed 4.2 the slide lasts about 0.24 seconds; the final assignment snaps to the exact
 		// target after the last step.
 		while ((Time.time - t) * speed < 1)
@@ -464,9 +463,6 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		{
 			yield break;
 		}
-		// x2 and z are computed here but not used in this method.
-		int x2 = Grid.GetX(checkPos.column);
-		int z = Grid.GetZ(checkPos.row);
 		Slice slice = Grid.main.rows[checkPos.row];
 		IBlock other = slice.blocks[checkPos.column];
 		// A cell is blocked by either another block or a wall.
@@ -649,7 +645,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 	{
 		// Only one fade runs at a time; a later call returns and the running fade follows the
 		// latest _show.
-		if (_isFading == true)
+		if (_isFading)
 		{
 			yield break;
 		}
@@ -666,11 +662,11 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		// The fade goes from the first material's current color toward white when showing or black
 		// when hiding. Hiding lasts until _showTime; showing adds 0.25 seconds.
 		Color endColor = mats[0].color;
-		float duration = _showTime - Time.time + (_show == true ? 0.25f : 0);
+		float duration = _showTime - Time.time + (_show ? 0.25f : 0);
 		float endTime = Time.time + duration;
 		while (Time.time < endTime)
 		{
-			Color startColor = _show == true ? Color.white : Color.black;
+			Color startColor = _show ? Color.white : Color.black;
 			float fraction = (endTime - Time.time) / duration;
 			Color col = Color.Lerp(startColor, endColor, fraction);
 			foreach (Material mat in mats)
@@ -686,7 +682,7 @@ public class Block : MonoBehaviour, IConcealable, IBlock, IHideable
 		{
 			if (mat)
 			{
-				mat.color = _show == true ? Color.white : Color.black;
+				mat.color = _show ? Color.white : Color.black;
 			}
 		}
 		_isFading = false;

@@ -61,7 +61,7 @@ public class CrumbleTrap : Trap
 		end = Time.time+0.25f;
 		while (Time.time < end) yield return null;
 	
-		while (body.velocity.y < -0.01f && !(Time.time >= end+2)) yield return null;
+		while (body.velocity.y < -0.01f && Time.time < end+2) yield return null;
 		
 		
 		// The special end block is left in place instead of breaking.

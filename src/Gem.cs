@@ -46,12 +46,9 @@ public class Gem : Treasure, IPickup {
 		Color newColor = Color.black;
 
 		if (s == 0) {
-			float i = l;
-
-			newColor.b = i;
-			i = i;
-			newColor.g = i;
-			newColor.r = i;
+			newColor.b = l;
+			newColor.g = l;
+			newColor.r = l;
 		} else {
 			float t2;
 
@@ -99,7 +96,7 @@ public class Gem : Treasure, IPickup {
 
 	public override void Pickup() {
 		// Guards against double scoring when several colliders report the same pickup.
-		if (_pickedUp == true) {
+		if (_pickedUp) {
 			return;
 		}
 

@@ -46,7 +46,7 @@ public class GoldPile : Treasure, IPickup {
 	}
 
 	public void FixedUpdate() {
-		if (_pickedUp == true) {
+		if (_pickedUp) {
 			return;
 		}
 
@@ -110,7 +110,7 @@ public class GoldPile : Treasure, IPickup {
 
 	public override void Pickup() {
 		// A pile that is already dripping cannot be picked up.
-		if (_pickedUp == true || _dripping == true) {
+		if (_pickedUp || _dripping) {
 			return;
 		}
 

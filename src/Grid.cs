@@ -50,7 +50,7 @@ public partial class Grid : MonoBehaviour
         Debug.Log("Threshold lowered: " + loweredThreshold);
 
         // A lowered threshold makes room generation use -0.3 instead of -0.22.
-        _roomGen.threshold = loweredThreshold ? -0.3f : -1f * 0.22f;
+        _roomGen.threshold = loweredThreshold ? -0.3f : -0.22f;
         _roomGen.scaleX = 25f;
         _roomGen.scaleY = 0.25f;
         _roomGen.offset = 9 * GameData.randomSeed;

@@ -45,10 +45,7 @@ public class InteractTrigger : Trigger
 			if (Player.main.interact)
 			{
 				_interactionAllowed = false;
-				bool interactResult = target.Interact();
-				if (interactResult)
-				{
-				}
+				target.Interact();
 				yield break;
 			}
 			yield return null;

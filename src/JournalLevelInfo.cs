@@ -150,7 +150,7 @@ public class JournalLevelInfo : JournalContent
         if (board == null) throw new System.Exception();
 
         // Waits grow by 1.5 each try: 0.075, 0.1125 and so on. Giving up after passing 2.5 s means
-        // about nine requests.
+        // ten requests.
         var timeout = 0.05f;
 
         if (!board.loaded)

@@ -65,7 +65,7 @@ public class LocalizationData : XmlFileBase<LocalizationData>
         {
             // A missing entry is added with the source as its own translation until someone
             // translates it.
-            value = new LData(original,(original),context);
+            value = new LData(original,original,context);
             _data.Add(key, value);
 			_dirty = true;
         }

@@ -14,7 +14,7 @@ public class MenuClickableBase : MonoBehaviour {
 		var layer = (GUILayer)Camera.main.GetComponent(typeof(GUILayer));
 		_element = layer.HitTest(Input.mousePosition);
 		// Nothing under the pointer means the click is allowed.
-		if (!(bool)_element) { return true; }
+		if (!_element) { return true; }
 		if (mouseOver) { return true; }
 		return false;
 	}

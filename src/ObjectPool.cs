@@ -126,8 +126,7 @@ public class ObjectPool : MonoBehaviour
             // The pool object must be named "Pool" followed by poolName and must exist in the
             // scene.
             GameObject poolObj = GameObject.Find("Pool" + poolName);
-            var poolComponent = poolObj.GetComponent<ObjectPool>();
-            _Pools.Add(poolName, poolComponent);
+            _Pools.Add(poolName, poolObj.GetComponent<ObjectPool>());
             if (!_Pools.TryGetValue(poolName, out pool))
             {
                 throw new System.Exception("Pool " + poolName + " not found :(");

@@ -64,8 +64,7 @@ public class OptionsManager : Manager {
 			throw new Exception();
 		}
 		
-		Profile dummy = Profile.CreateDummy();
-		Options.SessionInfo.currentProfile = dummy;
+		Options.SessionInfo.currentProfile = Profile.CreateDummy();
 		Options.SessionInfo.profileLoaded = true;
 		OptionsScript.main.Initialize();
 	}

@@ -55,7 +55,7 @@ public class OptionsScript : MonoBehaviour {
 		volumeMusic.SetPercent(current.volumeMusic);
 		volumeMusic2.SetPercent(current.volumeMusic);
 		// Difficulty 0..3 is shown inverted: 0 is full knob, 3 is zero, e.g. 1 gives 0.667.
-		difficulty.SetPercent(1-((float)current.difficulty/(float)3f));
+		difficulty.SetPercent(1-(current.difficulty/3f));
 		
 		// Reads back the knob's snapped percent, so the applied value matches the knob position.
 		musicSource.volume = volumeMusic.percent;

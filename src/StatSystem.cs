@@ -113,10 +113,10 @@ public abstract class StatSystem : MonoBehaviour
     public abstract void LoadScoreboard(ScoreBoard board);
 
     /// <summary>
-    /// Submits one highscore, converting the 'Seconds as a number' to minuties and seconds as the highscore is split up.
+    /// Submits one highscore.
     /// </summary>
     /// <param name="board">The scoreboard for the level (for now just levels)</param>
-    /// <param name="score">Total seconds in the bottom 10 bits, bottom of the collectibles in bits 10-12</param>
+    /// <param name="score">The name, points, date and difficulty of the run</param>
     public abstract void SubmitScore(ScoreBoard board, Highscore score);
     #endregion
 

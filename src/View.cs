@@ -83,8 +83,7 @@ public class View : MonoBehaviour
 		// Look at the centre at the camera's own target height so the view stays level.
 		camPos.y = _center.y;
 
-		var camRotation = Quaternion.LookRotation(_center-camPos, Vector3.up);
-		transform.rotation = camRotation;
+		transform.rotation = Quaternion.LookRotation(_center-camPos, Vector3.up);
 
 		// Row n covers camera heights from -n down to -(n+1). These loops keep currentRow in that
 		// band after any jump.

@@ -178,7 +178,7 @@ public class LevelTests
 		string[] first = Enumerable.Range(7, 5).Select(Row).ToArray();
 		Assert.Equal("...", first[0].Substring(2, 3));
 		Assert.All(Enumerable.Range(2, 3), c => Assert.Equal(0, ((Block)Grid.main.rows[8].blocks[c]).GetComponent<Spawnable>().difficultyModifier));
-		Assert.Equal(new string('.', 32), first[3]);
+		Assert.Equal(new string('.', Grid.TotalWidth), first[3]);
 		Assert.All(Grid.main.rows[11].blocks, b => Assert.IsType<EndGameCrumbleFloor>(b));
 		Assert.IsType<MapWall>(Grid.main.GetWall(new Position(10, 3)));
 		Assert.NotNull(((Wall)Grid.main.GetWall(new Position(10, 19))).cube.GetComponent<Door>());
@@ -287,7 +287,7 @@ public class LevelTests
 		Assert.NotNull(pick.GetComponent<Key>());
 	}
 
-	/// <summary>Grid positions compared to a tenth.</summary>
+	/// <summary>Grid positions compared to within three tenths.</summary>
 	internal class Near : IEqualityComparer<Vector2>
 	{
 		public bool Equals(Vector2 a, Vector2 b) { return Mathf.Abs(a.x - b.x) < 0.3f && Mathf.Abs(a.y - b.y) < 0.3f; }

@@ -7,7 +7,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		/// <summary>Every line logged, also given to the host (tests read it).</summary>
+		/// <summary>Every line logged, also given to whoever listens (the tests read it).</summary>
 		public static event Action<LogType, string> logged;
 
 		static void Write(LogType type, object message)
